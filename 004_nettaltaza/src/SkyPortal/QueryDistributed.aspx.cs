@@ -1,0 +1,56 @@
+using System;
+using System.ComponentModel;
+using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+
+using System.Xml.Serialization;
+using System.Xml.Schema;
+using net.taltaza.QBuilder;
+
+namespace net.taltaza.SkyPortal
+{
+	public partial class QueryDistributed : System.Web.UI.Page
+	{
+    protected override void OnInit(System.EventArgs e)
+		{
+			InitializeComponent();
+			base.OnInit(e);
+		}
+    
+    protected void Page_Load(object sender, System.EventArgs e)
+		{
+      string myplan=(string)Session["myplan"];
+      string myoutput=(string)Session["myoutput"];
+
+      net.taltaza.PProx prox=new net.taltaza.PProx("http://localhost:10098/spservices/plan");
+
+      RunIDHeader dt=new RunIDHeader();
+      dt.MyRunID=(string)Session["sess_myid"].ToString();
+      prox.RunIDHeaderValue=dt;
+
+      ExecPlan ep=new ExecPlan();
+      ep.plan=myplan;
+      ep.output=myoutput;
+
+      VOData vo1=prox.SubmitPlan(ep);
+
+      Response.ContentType="text/xml";
+
+      Response.Write(vo1.data);
+    }
+
+		#region Web Form Designer generated code
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+      this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+  }
+}
