@@ -4,10 +4,9 @@ using System.Data;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
-using antlr;
 using net.taltaza;
 using net.taltaza.adql;
-using VOTable;
+using net.taltaza.VOTable;
 
 namespace net.taltaza {
 	public class BuilderADQLTools {

@@ -22,24 +22,22 @@ namespace net.taltaza.SkyPortal
     
     protected void Page_Load(object sender, System.EventArgs e)
 		{
-      string myplan=(string)Session["myplan"];
-      string myoutput=(string)Session["myoutput"];
+      string myplan=(string)Session["QRY"];
+      string myoutput="VOTABLE";
 
       net.taltaza.PProx prox=new net.taltaza.PProx("http://localhost:10098/spservices/plan");
 
       RunIDHeader dt=new RunIDHeader();
-      dt.MyRunID=(string)Session["sess_myid"].ToString();
+      dt.ID=Session.SessionID;
       prox.RunIDHeaderValue=dt;
 
-      ExecPlan ep=new ExecPlan();
-      ep.plan=myplan;
-      ep.output=myoutput;
+      ExecPlan ep=prox.MakePlan(myplan,DateTime.Now.Ticks,myoutput);
 
       VOData vo1=prox.SubmitPlan(ep);
 
       Response.ContentType="text/xml";
 
-      Response.Write(vo1.data);
+      Response.Write(BuilderADQLTools.Object2XmlString(vo1));
     }
 
 		#region Web Form Designer generated code

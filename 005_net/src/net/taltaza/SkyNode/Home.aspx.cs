@@ -9,7 +9,7 @@ namespace net.taltaza.SkyNode {
 		protected net.taltaza.SkyNode.NodeB node;
 		protected System.Web.UI.WebControls.TextBox OutBox;
 		protected System.Web.UI.WebControls.TextBox QueryBox;
-		private net.taltaza.SkyNode.MetaTable[] tables;
+		private net.taltaza.MetaTable[] tables;
 		
 		private void Page_Load(object sender, System.EventArgs e) {
 			node = new net.taltaza.SkyNode.NodeB();
@@ -26,18 +26,18 @@ namespace net.taltaza.SkyNode {
 		protected void Tables(object sender, System.EventArgs e) {
 			tables = node.Tables();
 			OutBox.Text = "";
-			foreach(net.taltaza.SkyNode.MetaTable m in tables) {
+			foreach(net.taltaza.MetaTable m in tables) {
 				OutBox.Text += m.Name+"\n";
 			}
 		}
 		protected void TablesAndColumns(object sender, System.EventArgs e) {
 			tables = node.Tables();
 			OutBox.Text = "";
-			foreach(net.taltaza.SkyNode.MetaTable m in tables) {
+			foreach(net.taltaza.MetaTable m in tables) {
 				
 				OutBox.Text += m.Name+"\n";
-				net.taltaza.SkyNode.MetaColumn[] mc = node.Columns(m.Name);
-				foreach(net.taltaza.SkyNode.MetaColumn c in mc) {
+				net.taltaza.MetaColumn[] mc = node.Columns(m.Name);
+				foreach(net.taltaza.MetaColumn c in mc) {
 					OutBox.Text += "\t"+c.Name+"\n";
 					OutBox.Text += "\t\tUCD: "+c.UCD+"\n";
 					OutBox.Text += "\t\tUnit: "+c.Unit+"\n";

@@ -336,7 +336,7 @@ d.type= 'V')
 				
 		//PERFORM QUERY
 		[WebMethod(Description="[BASIC] Run a query, get back VOData")]
-		public virtual VOData PerformQuery(selectType qry, string format) {
+		public virtual VOData PerformQuery([System.Xml.Serialization.XmlElement("Select", Namespace="http://www.taltaza.net/xml/ADQL/v0.9")] selectType qry, string format) {
 			RunID run_id = new RunID(ridHeader,null);
 			NodeQueryMaker qm = new NodeQueryMaker(qry,null,PRIMARY_TABLE,PRIMARY_TABLE_KEY,this.SIGMA);
 			SqlCommand com = new System.Data.SqlClient.SqlCommand();
@@ -406,7 +406,7 @@ d.type= 'V')
 
 		[WebMethod(Description="[FULL] Returns object count for a given criteria.")]
 		[SoapHeader("ridHeader")]
-		public Single QueryCost(long planid, selectType qry) {
+		public Single QueryCost(long planid, [System.Xml.Serialization.XmlElement("Select", Namespace="http://www.taltaza.net/xml/ADQL/v0.9")] selectType qry) {
 			if(ridHeader == null) throw new Exception("This method requires a RunIDHeader in the soap header");
 			if(qry == null) throw new Exception("Query cannot be null");
 			RunID rid = new RunID(ridHeader,ridHeader.ID);

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Xml;
 using System.IO;
+using net.taltaza.adql;
 namespace net.taltaza.SkyNode
 {
 	/// <summary>
