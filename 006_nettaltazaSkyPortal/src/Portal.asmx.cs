@@ -151,6 +151,7 @@ namespace net.taltaza.SkyPortal
         
 
         [WebMethod(Description="Lists names of all available node shortnames in a votable."), RunIDLog]
+        [return: System.Xml.Serialization.XmlElement(Namespace="http://vizier.u-strasbg.fr/xml/VOTable-1.1.xsd")]
         public net.taltaza.VOTable.VOTABLE GetAllSkyNodesVOTable()
         {
             DataSet ds = RegistryTools.DSListSkyNodes();
@@ -163,6 +164,7 @@ namespace net.taltaza.SkyPortal
             return RegistryTools.DSListSkyNodes();
         }
 
+		[WebMethod]
 		public DataSet GetSomeSkyNodes(string param)
 		   {	 return RegistryTools.DSListSomeSkyNodes(param);	  }
         
@@ -227,6 +229,7 @@ namespace net.taltaza.SkyPortal
 		}
 
 
+        [WebMethod]
         public void DropImportTable(string tableName)
         {	string UpNode = @"http://vo-portal.example/nodes/upnode/upnode.asmx";
             UpNode = this.URL(UpNode);
@@ -296,6 +299,7 @@ namespace net.taltaza.SkyPortal
 			throw new Exception("Could not get MetaColumn info for "+node+":"+table+"."+column);
 		}
 
+		[WebMethod]
 		public double[] FakeLocation(string shortName)
 		{
 			string safeShortName = shortName == null ? null : shortName.Replace("'", "''");

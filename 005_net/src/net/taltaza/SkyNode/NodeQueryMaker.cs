@@ -168,8 +168,7 @@ namespace net.taltaza.SkyNode
 			string  rest = " * from " 
 					+ UP_TABLE + " " + UP_ALIAS + " where not exists (select xup.pk from " 
 						+ PRIMARY_TABLE + " "  + PRIMARY_ALIAS + ","+ regionCondition						
-						+ "#xmatch_table xup,"
-						+ UP_TABLE + " " + UP_ALIAS  
+						+ "#xmatch_table xup"
 					+ " where xup.id = " + PRIMARY_ALIAS + "." + PRIMARY_KEY
 					+ " and " + primaryJoin 
 					+  UP_ALIAS  + ".pk = xup.pk "
