@@ -405,7 +405,7 @@ namespace edu.zennelor
     format = SkyServer + "?format=";
     format += RadioButtonList1.SelectedItem.Value;
     format += "&cmd=";
-    string r = SqlBox.Text.Replace("\n","%0A");
+    string r = Server.UrlEncode(SqlBox.Text);
     r = r.Replace('\r',' ');
     format += r;
     Response.Redirect(format);
@@ -421,7 +421,7 @@ namespace edu.zennelor
     format += RadioButtonList1.SelectedItem.Value;
     format += "&cmd=";
 
-    string r = SqlBox.Text.Replace("\n","%0A");
+    string r = Server.UrlEncode(SqlBox.Text);
     format += r;
     
     Response.Redirect(format);
