@@ -25,7 +25,7 @@ fi
 # The code's fixed test-mode host names point at this machine.
 grep -q "dbserver.example" /etc/hosts || echo "127.0.0.1 dbserver.example portal.example" >> /etc/hosts
 
-"$ROOT/stubs/SqlServer/start-db.sh"
+"$ROOT/stubs/SqlServer/start-db.sh" 9>&-
 
 dotnet build "$ROOT/Backend.csproj" -nologo -v q -c Debug
 DLL=$ROOT/bin/Debug/net48/Backend.dll
@@ -61,13 +61,13 @@ LIST=$(cat "$RUN/apps.list"); rm -f "$RUN/apps.list"
 
 stopmono
 cd "$RUN"
-MONO_IOMAP=all nohup fastcgi-mono-server4 /applications="${LIST%,}" /socket=tcp:127.0.0.1:9000 > "$RUN/mono.log" 2>&1 &
+MONO_IOMAP=all nohup fastcgi-mono-server4 /applications="${LIST%,}" /socket=tcp:127.0.0.1:9000 > "$RUN/mono.log" 2>&1 9>&- &
 echo $! > "$RUN/mono.pid"
 
 if ! { [ -f "$RUN/nginx.pid" ] && kill -0 "$(cat "$RUN/nginx.pid")" 2>/dev/null; }; then
 	mkdir -p "$RUN/nginx-tmp"
 	sed "s#@RUN@#$RUN#g" "$ROOT/deploy/nginx.conf" > "$RUN/nginx.conf"
-	nginx -c "$RUN/nginx.conf"
+	nginx -c "$RUN/nginx.conf" 9>&-
 fi
 
 for u in /sky/skyportal/PortalJobs.asmx /nodes/sdss/NodeB.asmx; do

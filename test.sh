@@ -3,7 +3,7 @@
 # Its last line is "N passed, N failed".
 set -e
 cd "$(dirname "$0")"
-export MONO_IOMAP=all
+export MONO_IOMAP=all CasJobsServer=127.0.0.1
 dotnet build tests/Tests.csproj -nologo -v q -c Debug
 ./start.sh
 set +e

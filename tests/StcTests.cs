@@ -3,6 +3,8 @@ using System.Xml.Serialization;
 using net.taltaza.region;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Backend.Tests {
 	public class StcTests {
 		[Fact]

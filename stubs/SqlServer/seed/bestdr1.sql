@@ -6,6 +6,10 @@ insert into photoprimary
 		g + 1.2, g, g - 0.4, g - 0.6, g - 0.7, 0.05 + 0.02 * dbo.rnd(n, 5), 0.02, 0.02, 0.02, 0.04
 	from (select n, 181.3 + (dbo.rnd(n, 1) * 2 - 1) * 0.7 as ra, -0.76 + (dbo.rnd(n, 2) * 2 - 1) * 0.7 as dec, 15 + 6 * dbo.rnd(n, 4) as g
 		from generate_series(1, 200) n) s;
+-- three bright stars close to the centre (0.67, 1.34 and 2.01 arcmin)
+insert into photoprimary
+	select 587722982000000200 + n, ra, dec, (dbo.unitvec(ra, dec)).*, 6, 17.4, 16.2, 15.8, 15.6, 15.5, 0.05, 0.02, 0.02, 0.02, 0.04
+	from (select n, 181.3 + 0.01 * n as ra, -0.76 - 0.005 * n as dec from generate_series(1, 3) n) s;
 create view photoobjall as select * from photoprimary;
 create view photoobj as select * from photoprimary;
 create view star as select * from photoprimary where type = 6;

@@ -13,7 +13,7 @@ namespace net.taltaza.SkyNode {
 		
 		private void Page_Load(object sender, System.EventArgs e) {
 			node = new net.taltaza.SkyNode.NodeB();
-			QueryBox.Text = @"select top 10 a.* from photoobj a";
+			if (!IsPostBack) QueryBox.Text = @"select top 10 a.* from photoobj a";
 
 		}
 		
