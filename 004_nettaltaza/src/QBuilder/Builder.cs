@@ -95,6 +95,7 @@ namespace net.taltaza.QBuilder
                     BuilderADQLTools.AddSelectCol(doc, alias, s);
                 }
             }
+            tagColumns(doc);
         }
 
         public void AddSelectColsSome(string col_csv)
@@ -114,6 +115,7 @@ namespace net.taltaza.QBuilder
                     }
                 }
             }
+            tagColumns(doc);
         }
 
 
@@ -303,7 +305,7 @@ namespace net.taltaza.QBuilder
             }
             if (xmatch != null)
             {
-                foreach (XmlNode n in xmatch.ChildNodes)
+                foreach (XmlNode n in xmatch.SelectNodes("Table"))
                     if (BuilderADQLTools.GetAlias(n).CompareTo(alias) == 0)
                         xmatch.RemoveChild(n);
                 if (xmatch.ChildNodes.Count < 4) BuilderADQLTools.NullNode(doc, xmatch);

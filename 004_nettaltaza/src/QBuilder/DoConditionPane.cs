@@ -15,7 +15,7 @@ namespace net.taltaza.QBuilder
 		{
       base.Page_Load(sender,e);
       
-      type=int.Parse(Request.Params["type"]);
+      int.TryParse(Request.Params["type"],out type);
       colID=Request.Params["colID"];
       startTable=Request.Params["startTable"];
       loadTo=Request.Params["loadTo"];

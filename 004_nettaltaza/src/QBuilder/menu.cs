@@ -176,7 +176,7 @@ namespace net.taltaza.QBuilder
 				It can be set to a user-specified boundary and position, and query results from 
 				all nodes will be restricted to results within that region.
 			";
-			AddMenuItem("Modify Region", "Use this to remove this column.", "region_pane	.aspx");
+			AddMenuItem("Modify Region", "Use this to remove this column.", "region_pane.aspx");
 			AddMenuItem("Remove", "Use this to remove this column.", "remove_element.aspx");
 		}
 	}

@@ -1,0 +1,1 @@
+<%@ Application Language="C#" Inherits="net.taltaza.QBuilder.Global" %>
