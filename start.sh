@@ -76,4 +76,4 @@ for u in /sky/skyportal/PortalJobs.asmx /nodes/sdss/NodeB.asmx; do
 		sleep 1
 	done
 done
-echo "$APPS" | while read -r vpath rest; do [ -n "$vpath" ] && echo "http://127.0.0.1:10098$vpath/"; done
+echo "$APPS" | while read -r vpath rest; do if [ -n "$vpath" ]; then echo "http://127.0.0.1:10098$vpath/"; fi; done

@@ -7,29 +7,8 @@ insert into twomass
 		from (select n, 181.3 + (dbo.rnd(n, 1) * 2 - 1) * 0.7 as ra, -0.76 + (dbo.rnd(n, 2) * 2 - 1) * 0.7 as dec,
 			case when n % 2 = 0 then 0.05 + 0.2 * dbo.rnd(n, 7) else 10 end as d, case when n % 2 = 0 then 2 * pi() * dbo.rnd(n, 8) else pi() / 2 end as f
 			from generate_series(1, 200) n where n % 2 = 0 or n % 10 = 1) s) t;
-create view photoobjall as select * from twomass;
+create view photoobjall as select *, 0 as type from twomass;
 
-create function dbo.fgetnearbyobjeq(ra float8, de float8, r float8) returns table(objid bigint, cx float8, cy float8, cz float8, type int, distance float8)
-	language sql stable as $$
-	select * from (select p.objid, p.cx, p.cy, p.cz, 0 as type, degrees(2 * asin(least(1, sqrt((p.cx - u.cx)^2 + (p.cy - u.cy)^2 + (p.cz - u.cz)^2) / 2))) * 60 as d
-		from twomass p, dbo.unitvec($1, $2) u) q where d < $3 order by d $$;
-create function dbo.fiaufromeq(ra float8, de float8) returns text language sql immutable as $$
-	select '2MASS J' || to_char(floor(h), 'FM00') || to_char(floor(mod(h * 60, 60)), 'FM00') || to_char(floor(mod(h * 3600, 60) * 100) / 100, 'FM00.00')
-		|| case when $2 < 0 then '-' else '+' end
-		|| to_char(floor(d), 'FM00') || to_char(floor(mod(d * 60, 60)), 'FM00') || to_char(floor(mod(d * 3600, 60) * 10) / 10, 'FM00.0')
-	from (select ($1 / 15)::numeric as h, abs($2)::numeric as d) t $$;
--- chi-square match of #upload against twomass: r in arcsec, w = 1/sigma^2 (radians), kept when chisq < eps
-create function dbo.spgetmatch(r float8, w float8, eps float8) returns table(pk int, id bigint, chisq float8, a float8, ax float8, ay float8, az float8)
-	language plpgsql as $$
-#variable_conflict use_column
-begin
-	return query select * from (select m.pk, m.objid, 2 * (m.a - sqrt(m.ax * m.ax + m.ay * m.ay + m.az * m.az)) as chisq, m.a, m.ax, m.ay, m.az
-		from (select u.pk::int as pk, p.objid, u.xmatch_a + $2 as a, u.xmatch_ax + $2 * p.cx as ax, u.xmatch_ay + $2 * p.cy as ay, u.xmatch_az + $2 * p.cz as az
-			from "#upload" u, twomass p,
-				lateral (select sqrt(u.xmatch_ax^2 + u.xmatch_ay^2 + u.xmatch_az^2) as l) q
-			where q.l > 0 and (p.cx - u.xmatch_ax / q.l)^2 + (p.cy - u.xmatch_ay / q.l)^2 + (p.cz - u.xmatch_az / q.l)^2 < (radians($1 / 3600))^2) m) c
-		where c.chisq < $3;
-end $$;
 
 insert into sysobjects (name, type) values ('twomass', 'U'), ('photoobjall', 'V'), ('dbobjects', 'U'), ('dbcolumns', 'U'), ('dbviewcols', 'U'),
 	('fGetNearbyObjEq', 'TF'), ('fIAUfromEq', 'FN'), ('fDocColumnsWithRank', 'TF'), ('spGetMatch', 'P');
