@@ -21,19 +21,7 @@ namespace Backend.Tests {
 		static RunIDHeader Rid() { RunIDHeader h = new RunIDHeader(); h.ID = "test" + DateTime.Now.Ticks; return h; }
 		static DataTable Rows(VOData v) { return Assert.IsType<DataSetData>(v).DataSet.Tables[0]; }
 		static DataTable Query(string node, string sql) { return Rows(Node(node).PerformQuery(ADQLTools.Sql2ADQL(sql), "DataSet")); }
-		static double Arcsec(DataRow a, DataRow b) {
-			double r = Math.PI / 180, ra1 = (double)a["ra"] * r, d1 = (double)a["dec"] * r, ra2 = (double)b["ra"] * r, d2 = (double)b["dec"] * r;
-			double c = Math.Sin(d1) * Math.Sin(d2) + Math.Cos(d1) * Math.Cos(d2) * Math.Cos(ra1 - ra2);
-			return Math.Acos(Math.Min(1, c)) / r * 3600;
-		}
 		static DataTable All(string node, string table) { return Query(node, "select t.objid, t.ra, t.dec from " + table + " t"); }
-		// the seeded counterparts: SDSS objid -> TWOMASS objid of the objects closer than 1 arcsec
-		static Dictionary<long, long> SeededPairs(DataTable sdss, DataTable tm) {
-			Dictionary<long, long> p = new Dictionary<long, long>();
-			foreach (DataRow a in sdss.Rows) foreach (DataRow b in tm.Rows)
-				if (Arcsec(a, b) < 1) p[Convert.ToInt64(a["objid"])] = Convert.ToInt64(b["objid"]);
-			return p;
-		}
 
 		[Fact]
 		public void MetadataGivesTheSeededTablesAndColumns() {
@@ -60,19 +48,18 @@ namespace Backend.Tests {
 			Assert.IsType<ErrorData>(n.PerformQuery(q, "XML"));
 
 			DataTable all = All("sdss", "photoprimary");
-			DataRow c = all.NewRow(); c["ra"] = 181.3; c["dec"] = -0.76;
 			long[] want = null;
 			foreach (int arcmin in new[] {10, 2}) {
-				want = all.Rows.Cast<DataRow>().Where(r => Arcsec(r, c) < arcmin * 60).Select(r => Convert.ToInt64(r["objid"])).OrderBy(x => x).ToArray();
+				want = all.Rows.Cast<DataRow>().Where(r => Sky.Arcsec(r, 181.3, -0.76) < arcmin * 60).Select(r => Convert.ToInt64(r["objid"])).OrderBy(x => x).ToArray();
 				DataTable got = Query("sdss", "select a.objid, a.ra, a.dec from photoprimary a where Region('CIRCLE J2000 181.3 -0.76 " + arcmin + "')");
-				Assert.True(want.Length < all.Rows.Count && (want.Length > 0 || arcmin == 2));
+				Assert.True(want.Length < all.Rows.Count && want.Length > 0);
 				Assert.Equal(want, got.Rows.Cast<DataRow>().Select(r => Convert.ToInt64(r["objid"])).OrderBy(x => x).ToArray());
 			}
 
 			selectType cq = ADQLTools.Sql2ADQL("select count(*) from photoprimary a where Region('CIRCLE J2000 181.3 -0.76 10')");
 			Assert.Throws<SoapException>(() => n.QueryCost(1, cq));
 			n.RunIDHeaderValue = Rid();
-			Assert.Equal(all.Rows.Cast<DataRow>().Count(r => Arcsec(r, c) < 600), n.QueryCost(1, cq));
+			Assert.Equal(all.Rows.Cast<DataRow>().Count(r => Sky.Arcsec(r, 181.3, -0.76) < 600), n.QueryCost(1, cq));
 		}
 
 		static PlanElement El(string target, string sql) {
@@ -99,7 +86,7 @@ namespace Backend.Tests {
 		[Fact]
 		public void ExecutePlanCrossMatchesTwoNodes() {
 			DataTable sdss = All("sdss", "photoprimary");
-			Dictionary<long, long> seeded = SeededPairs(sdss, All("twomass", "twomass"));
+			Dictionary<long, long> seeded = Sky.SeededPairs(sdss, All("twomass", "twomass"));
 			Assert.True(seeded.Count > 0 && seeded.Count < sdss.Rows.Count);
 			NodeProxy n = Node("sdss");
 			n.RunIDHeaderValue = Rid();

@@ -15,18 +15,6 @@ namespace Backend.Tests {
 		static DataTable Rows(VOData v) { return Assert.IsType<DataSetData>(v).DataSet.Tables[0]; }
 		static long Id(object o) { return Convert.ToInt64(o); }
 		static DataTable All(string node, string table) { return Rows(P().SubmitQuery("SELECT t.objid, t.ra, t.dec FROM " + table + " t", node, "DataSet")); }
-		static double Arcsec(DataRow a, double ra, double dec) {
-			double r = Math.PI / 180, d1 = (double)a["dec"] * r, d2 = dec * r;
-			return Math.Acos(Math.Min(1, Math.Sin(d1) * Math.Sin(d2) + Math.Cos(d1) * Math.Cos(d2) * Math.Cos(((double)a["ra"] - ra) * r))) / r * 3600;
-		}
-		// the seeded counterparts (closer than 1 arcsec) of SDSS objects in TWOMASS, as SDSS objid -> TWOMASS objid
-		static Dictionary<long, long> Seeded() {
-			DataTable tm = All("TWOMASS", "twomass");
-			Dictionary<long, long> p = new Dictionary<long, long>();
-			foreach (DataRow a in All("SDSS", "photoprimary").Rows) foreach (DataRow b in tm.Rows)
-				if (Arcsec(a, (double)b["ra"], (double)b["dec"]) < 1) p[Id(a["objid"])] = Id(b["objid"]);
-			return p;
-		}
 		// the plan renames the lower node's objid: b_objid when TWOMASS runs first, a_objid when SDSS does
 		static Dictionary<long, long> Pairs(DataTable t) {
 			bool b = t.Columns.Contains("b_objid");
@@ -89,12 +77,12 @@ namespace Backend.Tests {
 		[Fact]
 		public void DistributedQueriesGiveTheSeededPairs() {
 			PProx p = P();
-			Dictionary<long, long> seeded = Seeded();
 			DataTable sdss = All("SDSS", "photoprimary");
+			Dictionary<long, long> seeded = Sky.SeededPairs(sdss, All("TWOMASS", "twomass"));
 			Assert.True(seeded.Count > 0 && seeded.Count < sdss.Rows.Count);
 			Assert.Equal(seeded.OrderBy(x => x.Key), Pairs(Rows(p.SubmitDistributedQuery(XQ, "DataSet"))).OrderBy(x => x.Key));
 
-			HashSet<long> inside = new HashSet<long>(sdss.Rows.Cast<DataRow>().Where(r => Arcsec(r, 181.3, -0.76) < 300).Select(r => Id(r["objid"])));
+			HashSet<long> inside = new HashSet<long>(sdss.Rows.Cast<DataRow>().Where(r => Sky.Arcsec(r, 181.3, -0.76) < 300).Select(r => Id(r["objid"])));
 			Dictionary<long, long> want = seeded.Where(x => inside.Contains(x.Key)).ToDictionary(x => x.Key, x => x.Value);
 			Assert.True(want.Count > 0 && want.Count < seeded.Count);
 			Assert.Equal(want.OrderBy(x => x.Key), Pairs(Rows(p.SubmitDistributedQuery(XQ + " AND Region('CIRCLE J2000 181.3 -0.76 5')", "DataSet"))).OrderBy(x => x.Key));
