@@ -137,8 +137,8 @@ namespace Backend.Tests {
 			Assert.Contains("<option value=\"err_r\">err_r float", s.Get("Write_Cols.aspx?sa=a"));
 			Browser d = new Browser("qbuilder-sdss");
 			Assert.Contains("<option>fGetNearbyObjEq</option>", d.Get("List.aspx"));
-			d.Sql("atables=photoprimary");
-			Assert.Contains("<option value=\"ra\">ra J2000 right ascension</option>", d.Get("Write_Cols.aspx?sa=a"));
+			d.Sql("atables=star");
+			Assert.Contains("<option value=\"g\">g g magnitude</option>", d.Get("Write_Cols.aspx?sa=a"));
 		}
 	}
 }

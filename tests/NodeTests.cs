@@ -162,7 +162,7 @@ namespace Backend.Tests {
 		[Fact]
 		public void HomePageListsShowsADQLAndRuns() {
 			Assert.Contains("photoprimary", Page("TablesButton"));
-			Assert.Contains("photoprimary", Page("TablesAndColumnsButton"));
+			Assert.Contains("UCD: POS_EQ_RA_MAIN", Page("TablesAndColumnsButton"));
 			Assert.Contains("<Select ", Page("ShowADQLButton"));
 			Assert.Contains("<VOTABLE", Page("RunSQLButton"));
 		}

@@ -23,7 +23,8 @@ create table dbobjects (name citext, type char(1), description text, text text, 
 create table dbcolumns (tablename citext, name citext, unit text, ucd text, description text, rank int);
 create table dbviewcols (viewname citext, parent citext);
 create function dbo.fdoccolumnswithrank(t text) returns table(name citext, description text, rank int) language sql stable as
-	$$ select name, description, rank from dbcolumns where tablename = t::citext $$;
+	$$ select name, description, rank from dbcolumns where tablename = t::citext
+		or tablename in (select parent from dbviewcols where viewname = t::citext) $$;
 create function dbo.unitvec(ra float8, de float8, out cx float8, out cy float8, out cz float8) language sql immutable as
 	$$ select cos(radians(de)) * cos(radians(ra)), cos(radians(de)) * sin(radians(ra)), sin(radians(de)) $$;
 
