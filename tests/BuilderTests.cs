@@ -70,6 +70,20 @@ namespace Backend.Tests {
 			b.Sql("query=" + Uri.EscapeDataString("select a.ra frm SDSS:photoprimary a"));
 			Assert.Contains("Error:", b.Page);
 			Assert.Contains("syntax error", b.Page);
+			// markup in a query is shown as text, a failing check without its stack trace
+			b.Sql("query=" + Uri.EscapeDataString("select a.ra frm <i>x</i> a"));
+			Assert.DoesNotContain("<i>", b.Page);
+			Assert.DoesNotContain(" at net.taltaza", b.Page);
+			Assert.Equal("SELECT a.ra FROM SDSS:photoprimary a WHERE a.r < '<i>x</i>'", b.Sql("query=" + Uri.EscapeDataString("select a.ra from SDSS:photoprimary a where a.r < '<i>x</i>'")));
+			Assert.DoesNotContain("<i>", b.Page);
+			// an action in the request that pastes a lower-case query works on that query
+			string p = "query=" + Uri.EscapeDataString("select a.ra from SDSS:photoprimary a where region('circle j2000 181.3 -0.76 6')");
+			Assert.Equal("SELECT a.ra FROM SDSS:photoprimary a WHERE Region('CIRCLE J2000 181.3 -0.76 3')", b.Sql(p + "&mregion=181.3,-0.76,3"));
+			Assert.Equal("SELECT a.ra FROM SDSS:photoprimary a WHERE Region('CIRCLE J2000 181.3 -0.76 6') AND a.r BETWEEN 15 AND 20", b.Sql(p + "&awbetween=a,r,15,20"));
+			// two tables of one node: one sigma line
+			b.Sql("query=" + Uri.EscapeDataString("select a.ra, b.ra from SDSS:photoprimary a, SDSS:photoprimary b"));
+			Assert.Contains("sdss: 0.1", b.Get("SubMenu.aspx?sigma=1"));
+			Assert.Contains("name=\"sdss\" value=\"0.1\"", b.Get("WriteSigmas.aspx"));
 		}
 
 		[Fact]

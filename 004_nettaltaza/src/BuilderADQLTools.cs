@@ -56,7 +56,7 @@ namespace net.taltaza {
 				GetSelectionList(doc).AppendChild(node);
 		}
 		public static string AddStringCondition(string qry, string condition) {
-			qry += (qry.IndexOf("WHERE") > -1 ? " AND " + condition : " WHERE " + condition);
+			qry += (Regex.IsMatch(qry, @"\bWHERE\b", RegexOptions.IgnoreCase) ? " AND " + condition : " WHERE " + condition);
 			return qry;
 		}
 		public static object CopyXMLObject(object o) {
@@ -74,7 +74,7 @@ namespace net.taltaza {
 			ser.Serialize(new XmlTextWriter(writer), o);
 		}	
 		public static XmlNodeList GetFromTables(XmlDocument doc) {
-			XmlNodeList retval = GetFromClause(doc).SelectNodes("//*[@*=\"tableType\" or @*=\"archiveTableType\"]");
+			XmlNodeList retval = GetFromClause(doc).SelectNodes(".//*[@*=\"tableType\" or @*=\"archiveTableType\"]");
 			return retval;			
 		}		
 		public static XmlNode GetFromClause(XmlDocument doc) {

@@ -24,8 +24,9 @@ order by rank desc";
       SqlCommand command=startcommand();
       command.CommandText=cmdStr;
       command.Parameters.Add("@table",SqlDbType.NVarChar,128).Value=(object)table??DBNull.Value;
-      DataSet ds=filldataset(command,new DataSet());
-      endcommand(command);
+      DataSet ds;
+      try { ds=filldataset(command,new DataSet()); }
+      finally { endcommand(command); }
 
       // transfer names from the dataset to an array which is returned
       MetaColumn[] cols=new MetaColumn[ds.Tables[0].Rows.Count];
@@ -52,8 +53,9 @@ order by rank desc
       //do query
       SqlCommand command=startcommand();
       command.CommandText=cmdStr;
-      DataSet ds=filldataset(command,new DataSet());
-      endcommand(command);
+      DataSet ds;
+      try { ds=filldataset(command,new DataSet()); }
+      finally { endcommand(command); }
 
       // transfer names from the dataset to an array which is returned
       MetaTable[] mts=new MetaTable[ds.Tables[0].Rows.Count];

@@ -161,7 +161,7 @@ namespace net.taltaza.QBuilder
                 {
                     qry = "select a.objid from " + table + " a";
                     sql2doc(qry);
-                    return;
+                    continue;
                 }
                 XmlNodeList fromTable = BuilderADQLTools.GetFromTables(doc);
                 bool exists = false;
@@ -181,8 +181,8 @@ namespace net.taltaza.QBuilder
         public void AddWhereBetween(string a1_c1_low_high)
         {
             String[] biuc = a1_c1_low_high.Split(',');
-            String c = qry.IndexOf("WHERE") == -1 ? " WHERE " : " AND ";
-            qry += c + biuc[0] + "." + biuc[1] + " between " + biuc[2] + " and " + biuc[3];
+            qry = BuilderADQLTools.AddStringCondition(BuilderADQLTools.Xml2ADQL(doc).ToString(),
+                biuc[0] + "." + biuc[1] + " between " + biuc[2] + " and " + biuc[3]);
             sql2doc(qry);
         }
 
@@ -190,8 +190,8 @@ namespace net.taltaza.QBuilder
         public void AddWhereCol(string a1_c1_op_a2_c2)
         {
             String[] biuc = a1_c1_op_a2_c2.Split(',');
-            String c = qry.IndexOf("WHERE") == -1 ? " WHERE " : " AND ";
-            qry += c + biuc[0] + "." + biuc[1] + " " + biuc[2] + " " + biuc[3] + "." + biuc[4];
+            qry = BuilderADQLTools.AddStringCondition(BuilderADQLTools.Xml2ADQL(doc).ToString(),
+                biuc[0] + "." + biuc[1] + " " + biuc[2] + " " + biuc[3] + "." + biuc[4]);
             sql2doc(qry);
         }
 
@@ -277,6 +277,8 @@ namespace net.taltaza.QBuilder
         {
             if (qry == null) return null;
             htmldoc = (XmlDocument)doc.Clone();
+            foreach (XmlAttribute at in htmldoc.SelectNodes("//@*"))
+                at.Value = HttpUtility.HtmlEncode(at.Value);
             loadTables(htmldoc);
             loadColumns(htmldoc);
             string xml = BuilderADQLTools.Xml2ADQL(htmldoc).ToString();
@@ -286,7 +288,7 @@ namespace net.taltaza.QBuilder
         public void ModifyRegion(string ra_dec_radius)
         {
             String[] ra_dec_rad = ra_dec_radius.Split(',');
-            qry = Regex.Replace(qry,
+            qry = Regex.Replace(BuilderADQLTools.Xml2ADQL(doc).ToString(),
                 "Region\\(\\'[^)]+\\'\\)",
                 "Region('CIRCLE J2000 " + ra_dec_rad[0] + " " + ra_dec_rad[1] + " " + ra_dec_rad[2] + "')");
             sql2doc(qry);
@@ -491,7 +493,7 @@ namespace net.taltaza.QBuilder
                 String column = BuilderADQLTools.GetColumn(n);
                 String alias = BuilderADQLTools.GetAlias(n);
                 String newl = count % 3 == 0 ? "<br>" + Builder.indent : ""; ;
-                if (DUMMY_COL.IndexOf(column) > 0) continue;
+                if (DUMMY_COLC.CompareTo(column) == 0) continue;
                 BuilderADQLTools.SetColumn(n, "<a class=\"column\" href=\"#\" onclick=\"loadBaseMenu('COLUMN','"
                     + n.Attributes["ID"].Value + "');\">" + HttpUtility.HtmlEncode(column) + "</a>");
                 BuilderADQLTools.SetAlias(n, newl + BuilderADQLTools.GetAlias(n));
@@ -534,7 +536,7 @@ namespace net.taltaza.QBuilder
             sql = sql.Replace("  ", " ");
             sql = sql.Replace("\n\n", "\n");
             sql = sql.Replace(indent, "    ");
-            return BuilderADQLTools.striphtml(sql);
+            return HttpUtility.HtmlDecode(BuilderADQLTools.striphtml(sql));
         }
 
         public XmlDocument getTaggedQry()
@@ -562,7 +564,7 @@ namespace net.taltaza.QBuilder
         private void ClearNulls()
         {
             qry = getsql();
-            qry = Regex.Replace(qry, @"(AND)?[\n\t\ \r]*1 \= 1", "",
+            qry = Regex.Replace(qry, @"(AND)?[\n\t\ \r]*\b1 \= 1\b", "",
                 RegexOptions.Multiline);
             qry = Regex.Replace(qry, @"WHERE\s+AND", "WHERE ",
                 RegexOptions.Multiline);

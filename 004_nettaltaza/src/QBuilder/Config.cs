@@ -14,6 +14,6 @@ namespace net.taltaza.QBuilder
     public static string CSS=ConfigurationSettings.AppSettings["css"];
     public static string ONSUBMIT=ConfigurationSettings.AppSettings["onsubmit"];
     public static string HOME=ConfigurationSettings.AppSettings["home"];
-    public static bool DEBUG=true;
+    public static bool DEBUG=false;
   }
 }

@@ -48,7 +48,7 @@ namespace net.taltaza.QBuilder
 					String checkqry = WebUtils.ClearNonSQL(qry);
 					dbi.CheckSyntax(checkqry);
 				} catch (Exception e2) {
-					string errmsg = CONF.DEBUG ? e2.ToString() : e2.Message;
+					string errmsg = HttpUtility.HtmlEncode(CONF.DEBUG ? e2.ToString() : e2.Message);
 					sqlqry  = qry;
 					qry = "Error:<br><font color=\"red\">" + errmsg + "</font><br>Please correct this error in 'Edit' mode and try again.";
 					return;
@@ -118,7 +118,7 @@ namespace net.taltaza.QBuilder
 
 			foreach ( String k in todo.Keys ) {
 				process p = (process)todo[k];
-				p(k);
+				p(nvc[k]);
 			}
 		}
 
@@ -138,41 +138,41 @@ namespace net.taltaza.QBuilder
                 switch (key)
                 {
                     case "acconst":
-                        res.Add(nvc[akey], new process(b.AddConditionColConst));
+                        res.Add(akey, new process(b.AddConditionColConst));
                         break;
                     case "aregion":
                         res.Add("aregion", new process(b.AddRegion));
                         break;
                     case "aselectcols":
-                        res.Add(nvc[akey], new process(b.AddSelectCols));
+                        res.Add(akey, new process(b.AddSelectCols));
                         break;
                     case "aselectcolsall":
-                        res.Add(nvc[akey], new process(b.AddSelectColsAll));
+                        res.Add(akey, new process(b.AddSelectColsAll));
                         break;
                     case "aselectcolssome":
-                        res.Add(nvc[akey], new process(b.AddSelectColsSome));
+                        res.Add(akey, new process(b.AddSelectColsSome));
                         break;
                     case "asigmas":
-                        res.Add(nvc[akey], new process(b.AddSigmas));
+                        res.Add(akey, new process(b.AddSigmas));
                         Response.Write("<script language=\"javascript\">window.parent.loadSigmaMenu()</script>");
                         break;
                     case "aarchtables":
-                        res.Add(nvc[akey], new process(b.AddArchiveTables));
+                        res.Add(akey, new process(b.AddArchiveTables));
                         break;
                     case "atables":
-                        res.Add(nvc[akey], new process(b.AddTables));
+                        res.Add(akey, new process(b.AddTables));
                         break;
                     case "awcol":
-                        res.Add(nvc[akey], new process(b.AddWhereCol));
+                        res.Add(akey, new process(b.AddWhereCol));
                         break;
                     case "awbetween":
-                        res.Add(nvc[akey], new process(b.AddWhereBetween));
+                        res.Add(akey, new process(b.AddWhereBetween));
                         break;
                     case "axnodes":
-                        res.Add(nvc[akey], new process(b.AddXNodes));
+                        res.Add(akey, new process(b.AddXNodes));
                         break;
                     case "mregion":
-                        res.Add(nvc[akey], new process(b.ModifyRegion));
+                        res.Add(akey, new process(b.ModifyRegion));
                         break;
                     case "resetsigmas":
                         StringDictionary sds = Session["SIGMAS"] as StringDictionary;
@@ -186,7 +186,7 @@ namespace net.taltaza.QBuilder
                             sds.Remove((string)o);
                         break;
                     case "relement":
-                        res.Add(nvc[akey], new process(b.RemoveElement));
+                        res.Add(akey, new process(b.RemoveElement));
                         break;
                     case "ssigmas":
                         setsigmas(nvc[akey]);

@@ -48,8 +48,9 @@ namespace net.taltaza.QBuilder
       SqlCommand command=startcommand();
       command.CommandText=cmdStr;
       command.Parameters.Add("@table",SqlDbType.NVarChar,128).Value=(object)table??DBNull.Value;
-      DataSet ds=filldataset(command,new DataSet());
-      endcommand(command);
+      DataSet ds;
+      try { ds=filldataset(command,new DataSet()); }
+      finally { endcommand(command); }
 
       // transfer names from the dataset to an array which is returned
       MetaColumn[] cols=new MetaColumn[ds.Tables[0].Rows.Count];
@@ -78,8 +79,9 @@ si.indid < 2 and si.rows > 0";
       //do query
       SqlCommand command=startcommand();
       command.CommandText=cmdStr;
-      DataSet ds=filldataset(command,new DataSet());
-      endcommand(command);
+      DataSet ds;
+      try { ds=filldataset(command,new DataSet()); }
+      finally { endcommand(command); }
 
       // transfer names from the dataset to an array which is returned
       MetaTable[] mts=new MetaTable[ds.Tables[0].Rows.Count];
@@ -111,8 +113,9 @@ si.indid < 2 and si.rows > 0";
       command.CommandText=cmdStr;
       command.Parameters.Add("@table",SqlDbType.NVarChar,128).Value=(object)table??DBNull.Value;
       command.Parameters.Add("@column",SqlDbType.NVarChar,128).Value=(object)column??DBNull.Value;
-      DataSet ds=filldataset(command,new DataSet());
-      endcommand(command);
+      DataSet ds;
+      try { ds=filldataset(command,new DataSet()); }
+      finally { endcommand(command); }
 
       return (ds.Tables[0].Rows.Count==1);
     }

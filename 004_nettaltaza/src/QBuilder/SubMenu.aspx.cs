@@ -95,7 +95,7 @@ namespace net.taltaza.QBuilder {
 			for( int i = 0; i < nl.Count; i++ )  {
 				string n = BuilderADQLTools.GetNode(nl[i]).ToLower();
 				string ss = sigmas.ContainsKey(n) ? sigmas[n] : getSigma(n);
-				res.Add(n,ss);
+				res[n] = ss;
 			}
 
 			return res;
