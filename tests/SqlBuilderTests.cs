@@ -80,6 +80,11 @@ namespace Backend.Tests {
 					+ Math.Cos(v[1] * Math.PI / 180) * Math.Cos(-0.76 * Math.PI / 180) * Math.Cos((v[0] - 181.3) * Math.PI / 180)) * 180 / Math.PI * 60;
 				Assert.True(d <= 3.0001 && v[3] >= 0.3 && v[3] <= 1, line);
 			}
+			// a position in h:m:s and d:m:s goes into the SQL in degrees; a radius that is no number leaves the form working
+			page = Post(form, "Button1", out loc, "centerRA", "12:05:12", "centerDec", "-00:45:36", "radius", "3");
+			Assert.Contains("fgetNearByObjEq(181.3,-0.76,3) n", Fields(page)["SqlBox"]);
+			page = Post(form, "Button1", out loc, "centerRA", "181.3", "centerDec", "-0.76", "radius", "three");
+			Assert.Contains("fgetNearByObjEq(181.3,-0.76,three) n", Fields(page)["SqlBox"]);
 		}
 
 		[Fact]

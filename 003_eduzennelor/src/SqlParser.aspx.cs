@@ -209,13 +209,18 @@ namespace edu.zennelor
    {
      string radius1;
      if (radius.Text == "") radius1="20"; else radius1 = radius.Text;
-     double radius2 = Double.Parse(radius1);
-     double arcminPerPixelMag = 0.234375*radius2;
-     scale.Text=arcminPerPixelMag.ToString();
+     double radius2;
+     if (Double.TryParse(radius1, out radius2)) {
+       double arcminPerPixelMag = 0.234375*radius2;
+       scale.Text=arcminPerPixelMag.ToString();
+     }
+     // a position typed as h:m:s / d:m:s (or with blanks) goes into the query in degrees, a malformed one as typed
+     string ra = centerRA.Text, dec = centerDec.Text;
+     try { ra = parseRA(ra); dec = parseDec(dec); } catch (Exception) { }
 
      ArrayList l = new ArrayList();
      l.Add("star s");
-     l.Add("dbo.fgetNearByObjEq("+centerRA.Text+","+centerDec.Text+","+radius1+") n");
+     l.Add("dbo.fgetNearByObjEq("+ra+","+dec+","+radius1+") n");
      string ret = "from ";
      for(int i = 0 ; i < l.Count; i++) {
        if (i!=0 && i < l.Count) ret += ", ";
