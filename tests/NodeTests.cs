@@ -30,6 +30,7 @@ namespace Backend.Tests {
 			Assert.True(rows > 0);
 			Assert.Equal(rows, n.Tables().Single(t => t.Name == "photoprimary").Rows);
 			Assert.Equal(rows, n.Table("photoprimary").Rows);
+			Assert.Equal(rows, n.EndTables(n.BeginTables(null, null)).Single(t => t.Name == "photoprimary").Rows);
 			Assert.Equal(All("twomass", "twomass").Rows.Count, Node("twomass").Table("twomass").Rows);
 			string[] cols = n.Columns("photoprimary").Select(c => c.Name).ToArray();
 			Assert.Contains("objid", cols);
@@ -46,6 +47,9 @@ namespace Backend.Tests {
 			Assert.Equal(10, Rows(n.PerformQuery(q, "DataSet")).Rows.Count);
 			Assert.Equal(10, Assert.IsType<VOTableData>(n.PerformQuery(q, "VOTABLE")).VOTABLE.RESOURCE[0].TABLE[0].DATA.TABLEDATA.TR.Length);
 			Assert.IsType<ErrorData>(n.PerformQuery(q, "XML"));
+			// DISTINCT with and without TOP, and a name holding "select", under the row limit
+			Assert.Equal(3, Query("sdss", "select distinct top 3 a.objid from photoprimary a").Rows.Count);
+			Assert.Equal(Query("sdss", "select a.objid from photoprimary a").Rows.Count, Query("sdss", "select distinct a.objid as selected from photoprimary a").Rows.Count);
 
 			DataTable all = All("sdss", "photoprimary");
 			long[] want = null;
@@ -60,6 +64,15 @@ namespace Backend.Tests {
 			Assert.Throws<SoapException>(() => n.QueryCost(1, cq));
 			n.RunIDHeaderValue = Rid();
 			Assert.Equal(all.Rows.Cast<DataRow>().Count(r => Sky.Arcsec(r, 181.3, -0.76) < 600), n.QueryCost(1, cq));
+			Assert.Equal(n.QueryCost(1, cq), n.EndQueryCost(n.BeginQueryCost(1, cq, null, null)));
+		}
+
+		[Fact]
+		public void QueryMakerFindsThePrimaryTableWhateverItsCaseAndNeedsNoPlan() {
+			NodeQueryMaker m = new NodeQueryMaker(ADQLTools.Sql2ADQL("select a.objid from photoprimary a where Region('CIRCLE J2000 181.3 -0.76 2')"), null, "PhotoPrimary", "objid", "0.1");
+			Assert.Equal(2, m.GetQueries().Count);
+			m = new NodeQueryMaker(ADQLTools.Sql2ADQL("select a.objid from photoprimary a, #upload up where XMATCH(a, up) < 3.5"), null, "photoprimary", "objid", "0.1");
+			Assert.True(m.judge.IsXMatch);
 		}
 
 		static PlanElement El(string target, string sql) {
@@ -144,6 +157,10 @@ namespace Backend.Tests {
 				Assert.IsType<ErrorData>(u.PerformQuery(ADQLTools.Sql2ADQL("select t.ra from " + tab + " t"), "DataSet"));
 			}
 			Assert.Throws<SoapException>(() => u.DropImportTable("photoprimary"));
+			// imports at the same time each get a table of their own
+			string[] tabs = Enumerable.Range(0, 8).AsParallel().WithDegreeOfParallelism(8).Select(i => Node("upnode").ImportVOData(data[0], 0)).ToArray();
+			Assert.Equal(8, tabs.Distinct().Count());
+			foreach (string tab in tabs) u.DropImportTable(tab);
 		}
 
 		static string Page(string button) {

@@ -41,12 +41,12 @@ namespace net.taltaza.SkyPortal
 		}
 
 		[WebMethod]
-		public void UpdateStatusWithMessage(long planid, string fromNode, string status, int rows) {
+		public void UpdateStatus(long planid, string fromNode, string status, int rows) {
 			Add(planid, fromNode, status, null, rows);
 		}
 
 		[WebMethod]
-		public void UpdateStatus(long planid, string fromNode, string status, string message, int rows) {
+		public void UpdateStatusWithMessage(long planid, string fromNode, string status, string message, int rows) {
 			Add(planid, fromNode, status, message, rows);
 		}
 

@@ -31,7 +31,7 @@ namespace net.taltaza.SkyNode {
 			this.CheckOrder();
 			this.IsMyData = (IsBottom && plan.PlanElements[plan.PlanElements.Length-1].Target.ToUpper().CompareTo("MyData".ToUpper())==0);
 			this.CheckPlanXMatch();
-			if(IsXMatch) this.CheckPosition();
+			if(IsXMatch && plan != null) this.CheckPosition();
 		}
 		public void CheckPosition() {
 			bool found = false;

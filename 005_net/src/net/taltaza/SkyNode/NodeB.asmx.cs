@@ -196,6 +196,7 @@ namespace net.taltaza.SkyNode {
 					VOData vod = this.PassPlan(plan,Qndx,run_id.RID);
 					if(vod is ErrorData) {
 						SetStatus(plan.PlanId,"FAILED",0);
+						com.Connection.Close();
 						return vod;
 					}
 					string upmsg = "LOAD UPLOAD INTO: "+plan.UploadTableName+"\n";
@@ -210,6 +211,7 @@ namespace net.taltaza.SkyNode {
 					{
 						SetStatus(plan.PlanId,"FAILED",0);
 						Log(plan.PlanId,"FAILED",e2.ToString());
+						com.Connection.Close();
 						throw e2;
 					}
 					return this.PerformQueries(plan.PlanId, plan.PlanElements[Qndx].Statement,plan.Format,qm,com,run_id);
@@ -277,7 +279,9 @@ where si.id=object_id(d.name) and
 				da.Fill(ds);
 				toReturn.Description = ds.Tables[0].Rows[0]["description"].ToString();
 				toReturn.Rows = int.Parse(ds.Tables[0].Rows[0]["rows"].ToString());
-			} catch {}
+			} catch(Exception e) {
+				throw new Exception(table+" not found: "+e.Message);
+			} finally {cmd.Connection.Close();}
 			
 			return toReturn;
 		}
@@ -347,19 +351,19 @@ d.type= 'V')
 		}
 		
 		private string EnforceRowLimit(string qry) {
-			Regex theRegex1 = new Regex("select[\\s\\n\\t]+top[\\s\\n\\t]+(?<1>[0-9]+)",RegexOptions.IgnoreCase | RegexOptions.ExplicitCapture);
+			Regex theRegex1 = new Regex("select(?<2>[\\s\\n\\t]+distinct)?[\\s\\n\\t]+top[\\s\\n\\t]+(?<1>[0-9]+)",RegexOptions.IgnoreCase | RegexOptions.ExplicitCapture);
 			if(theRegex1.IsMatch(qry)) {
 				Match theMatch1 = theRegex1.Match(qry);
 				int maxRows = int.Parse(MAX_ROWS);
 				while(theMatch1.Success)
 				{
 					int N = int.Parse(theMatch1.Result("$1"));
-					if(N>maxRows) qry = qry.Replace(theMatch1.Value,"select top "+MAX_ROWS+" ");
+					if(N>maxRows) qry = qry.Replace(theMatch1.Value,"select"+theMatch1.Result("$2")+" top "+MAX_ROWS+" ");
 					theMatch1 = theMatch1.NextMatch();
 				}
 				return qry;
 			}
-			else return Regex.Replace(qry,"select","select top "+MAX_ROWS+" ",RegexOptions.IgnoreCase);
+			else return Regex.Replace(qry,"\\bselect([\\s\\n\\t]+distinct)?\\b","select$1 top "+MAX_ROWS+" ",RegexOptions.IgnoreCase);
 		}
 		
 		protected virtual VOData PerformQueries(long planid, selectType qry, string format, NodeQueryMaker qm, SqlCommand com, RunID rid) {	
@@ -377,6 +381,7 @@ d.type= 'V')
 				}catch(Exception e) {
 					SetStatus(planid,"FAILED",0);
 					Log(planid,"FAILED",e.ToString());
+					com.Connection.Close();
 					throw e;
 				}
 			}
@@ -443,16 +448,17 @@ d.type= 'V')
 		}
 
 		private Single QuickCost() {
+			SqlCommand com = null;
 			try {
 				string Q = "SELECT rows FROM sysindexes WHERE id = OBJECT_ID('photoobjall') AND indid < 2";
-				SqlCommand com = new System.Data.SqlClient.SqlCommand(Q,new System.Data.SqlClient.SqlConnection(CSTRING));
+				com = new System.Data.SqlClient.SqlCommand(Q,new System.Data.SqlClient.SqlConnection(CSTRING));
 				com.Connection.Open();
 				Single cost = Single.Parse(com.ExecuteScalar().ToString());
 				com.Connection.Close();
 				return cost;
 			} catch {
 				return -1;
-			}
+			} finally {if(com != null) com.Connection.Close();}
 		}
 		#region PROTECTED METHODS
 
@@ -515,7 +521,7 @@ d.type= 'V')
 		}
 		
 		protected void SetStatus(long planid, string status, string message, int rows) {
-			pProx.UpdateStatus(planid,NODE_ID,status,message,rows);
+			pProx.UpdateStatusWithMessage(planid,NODE_ID,status,message,rows);
 		}
 		#endregion
 	}

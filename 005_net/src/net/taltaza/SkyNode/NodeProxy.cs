@@ -158,9 +158,9 @@ namespace net.taltaza.SkyNode {
             return this.BeginInvoke("Tables", new object[0], callback, asyncState);
         }
         
-        public string[] EndTables(System.IAsyncResult asyncResult) {
+        public MetaTable[] EndTables(System.IAsyncResult asyncResult) {
             object[] results = this.EndInvoke(asyncResult);
-            return ((string[])(results[0]));
+            return ((MetaTable[])(results[0]));
         }
         
 		[System.Web.Services.Protocols.SoapDocumentMethodAttribute("SkyNode.taltaza.net/ExecutePlan", RequestNamespace="SkyNode.taltaza.net", ResponseNamespace="SkyNode.taltaza.net", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
@@ -190,8 +190,9 @@ namespace net.taltaza.SkyNode {
             return ((float)(results[0]));
         }
         
-        public System.IAsyncResult BeginQueryCost(net.taltaza.adql.selectType Select, System.AsyncCallback callback, object asyncState) {
+        public System.IAsyncResult BeginQueryCost(long planid, net.taltaza.adql.selectType Select, System.AsyncCallback callback, object asyncState) {
             return this.BeginInvoke("QueryCost", new object[] {
+                        planid,
                         Select}, callback, asyncState);
         }
         

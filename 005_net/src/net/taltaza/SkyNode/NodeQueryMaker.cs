@@ -275,7 +275,7 @@ namespace net.taltaza.SkyNode
 		private string GetPrimaryTableAlias() {
 			XmlNodeList tables = rootDoc.SelectNodes("Select/From//Table");
 			foreach (XmlNode n in tables)
-				if (n.Attributes["Name"].Value.Trim().ToLower().CompareTo(PRIMARY_TABLE) == 0) 
+				if (String.Compare(n.Attributes["Name"].Value.Trim(), PRIMARY_TABLE, true) == 0) 
 					return n.Attributes["Alias"].Value.ToLower();
 			return null;
 		}

@@ -89,23 +89,25 @@ namespace net.taltaza.SkyNode {
         }
         
         /// <summary>
-        /// Differs from UpdateStatus only in having no message part. Both send rows as a 32-bit
-        /// int, so a row count above int.MaxValue cannot be reported.
+        /// Sends the same fields as UpdateStatus, with the message string placed between
+        /// status and rows.
         /// </summary>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("SkyPortal.taltaza.net/UpdateStatusWithMessage", RequestNamespace="SkyPortal.taltaza.net", ResponseNamespace="SkyPortal.taltaza.net", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
-        public void UpdateStatusWithMessage(long planid, string fromNode, string status, int rows) {
+        public void UpdateStatusWithMessage(long planid, string fromNode, string status, string message, int rows) {
             this.Invoke("UpdateStatusWithMessage", new object[] {
                         planid,
                         fromNode,
                         status,
+                        message,
                         rows});
         }
         
-        public System.IAsyncResult BeginUpdateStatusWithMessage(long planid, string fromNode, string status, int rows, System.AsyncCallback callback, object asyncState) {
+        public System.IAsyncResult BeginUpdateStatusWithMessage(long planid, string fromNode, string status, string message, int rows, System.AsyncCallback callback, object asyncState) {
             return this.BeginInvoke("UpdateStatusWithMessage", new object[] {
                         planid,
                         fromNode,
                         status,
+                        message,
                         rows}, callback, asyncState);
         }
         
@@ -114,25 +116,23 @@ namespace net.taltaza.SkyNode {
         }
         
         /// <summary>
-        /// Sends the same fields as UpdateStatusWithMessage, with the message string placed between
-        /// status and rows.
+        /// Differs from UpdateStatusWithMessage only in having no message part. Both send rows as a 32-bit
+        /// int, so a row count above int.MaxValue cannot be reported.
         /// </summary>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("SkyPortal.taltaza.net/UpdateStatus", RequestNamespace="SkyPortal.taltaza.net", ResponseNamespace="SkyPortal.taltaza.net", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
-        public void UpdateStatus(long planid, string fromNode, string status, string message, int rows) {
+        public void UpdateStatus(long planid, string fromNode, string status, int rows) {
             this.Invoke("UpdateStatus", new object[] {
                         planid,
                         fromNode,
                         status,
-                        message,
                         rows});
         }
         
-        public System.IAsyncResult BeginUpdateStatus(long planid, string fromNode, string status, string message, int rows, System.AsyncCallback callback, object asyncState) {
+        public System.IAsyncResult BeginUpdateStatus(long planid, string fromNode, string status, int rows, System.AsyncCallback callback, object asyncState) {
             return this.BeginInvoke("UpdateStatus", new object[] {
                         planid,
                         fromNode,
                         status,
-                        message,
                         rows}, callback, asyncState);
         }
         

@@ -47,39 +47,42 @@ namespace net.taltaza.SkyNode
             conn.Open();
 
 
-            // The insert and the max() read are two separate statements with no transaction, so
-            // two imports running at once could read the same number.
-            SqlCommand cmd = new SqlCommand("insert into tables values ('new table')", conn);
-            cmd.ExecuteNonQuery();
-            cmd.CommandText = "select max(number) from tables";
-            Object obj= cmd.ExecuteScalar();
-            // The name is built from the maximum row number, for example TMP_42. This assumes the
-            // column always holds a value, because ExecuteScalar returns DBNull on an empty table.
-            importTable = "TMP_" + obj.ToString();
-
-            DataWrapper w = WrapperFactory.GetDataWrapper((Object)data);
-            // Codes -1, 0 and 1, and any code not listed, leave the coordinates unchanged. Code 3
-            // converts hms held across several columns and code 2 converts hms held in one column.
-            switch (format)
+            try
             {
-                case(-1):
-                    break;
-                case (1):
-                    break;
-                case (0):
-                    break;
-                case (3):
-                    DataUtils.hmsMulti2Degrees(w);
-                    break;
-                case (2):
-                    DataUtils.hmsSingle2Degrees(w);
-                    break;
+                // The number is the one this connection's own insert got, so two imports running at
+                // once never share it.
+                SqlCommand cmd = new SqlCommand("insert into tables values ('new table')", conn);
+                cmd.ExecuteNonQuery();
+                cmd.CommandText = "select scope_identity()";
+                Object obj= cmd.ExecuteScalar();
+                // The name is built from that number, for example TMP_42.
+                importTable = "TMP_" + obj.ToString();
+
+                DataWrapper w = WrapperFactory.GetDataWrapper((Object)data);
+                // Codes -1, 0 and 1, and any code not listed, leave the coordinates unchanged. Code 3
+                // converts hms held across several columns and code 2 converts hms held in one column.
+                switch (format)
+                {
+                    case(-1):
+                        break;
+                    case (1):
+                        break;
+                    case (0):
+                        break;
+                    case (3):
+                        DataUtils.hmsMulti2Degrees(w);
+                        break;
+                    case (2):
+                        DataUtils.hmsSingle2Degrees(w);
+                        break;
+                }
+                // Reuses the same command object and connection to create and fill the import table.
+                DBUtil.LoadDataWrapperAsXYZ(w, cmd, importTable);
             }
-            // Reuses the same command object and connection to create and fill the import table.
-            DBUtil.LoadDataWrapperAsXYZ(w, cmd, importTable);
-            // Close is skipped if anything above throws, so an error can leave the connection
-            // open.
-            conn.Close();
+            finally
+            {
+                conn.Close();
+            }
             return importTable;
         }
 
@@ -95,8 +98,8 @@ namespace net.taltaza.SkyNode
             // The name is quoted as an identifier on top of the name check, so it cannot end the
             // DROP statement early.
             SqlCommand cmd = new SqlCommand("drop table " + new SqlCommandBuilder().QuoteIdentifier(tableName), conn);
-            cmd.ExecuteNonQuery();
-            conn.Close();
+            try { cmd.ExecuteNonQuery(); }
+            finally { conn.Close(); }
         }
 
         private static bool IsImportTableName(String name)
