@@ -143,6 +143,8 @@ namespace net.taltaza.SkyPortal
 
 			
 			selectType query = ADQLTools.Sql2ADQL(qry);
+			if (query == null)
+				throw new Exception("Could not create ADQL; Check astro-specific sql clauses.");
 			NodeProxy np = new NodeProxy(url);
 			return np.PerformQuery(query, format);
 

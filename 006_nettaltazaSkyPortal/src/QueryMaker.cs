@@ -71,7 +71,7 @@ namespace net.taltaza.SkyPortal
 			this.visitedAliases = new ArrayList();
 			this.requiredColumns = new ArrayList();
 			this.modifiedAliases = new StringDictionary();
-			this.planIsXMatch = !(this.qry.ToLower().IndexOf("xmatch") == -1);
+			this.planIsXMatch = System.Text.RegularExpressions.Regex.IsMatch(this.qry, @"\bxmatch\s*\(", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 		
 		}
 
