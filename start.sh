@@ -33,9 +33,9 @@ DLL=$ROOT/bin/Debug/net48/Backend.dll
 # app vpath, its source folders (the first at its root, others as sub=folder), its deploy config
 APPS="
 /sky/skyportal skyportal 006_nettaltazaSkyPortal/src
-/nodes/sdss sdss 005_net/src/net/taltaza/SkyNode
-/nodes/twomass twomass 005_net/src/net/taltaza/SkyNode
-/nodes/upnode upnode 005_net/src/net/taltaza/SkyNode
+/nodes/sdss sdss src/net/taltaza/SkyNode
+/nodes/twomass twomass src/net/taltaza/SkyNode
+/nodes/upnode upnode src/net/taltaza/SkyNode
 /qbuilder qbuilder 004_nettaltaza/src/QBuilder SkyPortal=004_nettaltaza/src/SkyPortal
 /qbuilder-sql qbuilder-sql 004_nettaltaza/src/QBuilder SkyPortal=004_nettaltaza/src/SkyPortal
 /qbuilder-sdss qbuilder-sdss 004_nettaltaza/src/QBuilder SkyPortal=004_nettaltaza/src/SkyPortal
