@@ -30,9 +30,9 @@ grep -q "dbserver.example" /etc/hosts || echo "127.0.0.1 dbserver.example portal
 dotnet build "$ROOT/Backend.csproj" -nologo -v q -c Debug
 DLL=$ROOT/bin/Debug/net48/Backend.dll
 
-# app vpath, its source folders (the first at its root, others as sub=folder), its deploy config
+# app vpath, its deploy config, its source folders or pages (at its root, or as sub=folder)
 APPS="
-/sky/skyportal skyportal 006_nettaltazaSkyPortal/src
+/sky/skyportal skyportal src/net/taltaza/SkyPortal/Portal.asmx src/net/taltaza/SkyPortal/PortalJobs.asmx
 /nodes/sdss sdss src/net/taltaza/SkyNode
 /nodes/twomass twomass src/net/taltaza/SkyNode
 /nodes/upnode upnode src/net/taltaza/SkyNode
