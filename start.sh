@@ -36,9 +36,9 @@ APPS="
 /nodes/sdss sdss src/net/taltaza/SkyNode
 /nodes/twomass twomass src/net/taltaza/SkyNode
 /nodes/upnode upnode src/net/taltaza/SkyNode
-/qbuilder qbuilder 004_nettaltaza/src/QBuilder SkyPortal=004_nettaltaza/src/SkyPortal
-/qbuilder-sql qbuilder-sql 004_nettaltaza/src/QBuilder SkyPortal=004_nettaltaza/src/SkyPortal
-/qbuilder-sdss qbuilder-sdss 004_nettaltaza/src/QBuilder SkyPortal=004_nettaltaza/src/SkyPortal
+/qbuilder qbuilder src/net/taltaza/QBuilder SkyPortal=src/net/taltaza/SkyPortal/QueryDistributed.aspx
+/qbuilder-sql qbuilder-sql src/net/taltaza/QBuilder SkyPortal=src/net/taltaza/SkyPortal/QueryDistributed.aspx
+/qbuilder-sdss qbuilder-sdss src/net/taltaza/QBuilder SkyPortal=src/net/taltaza/SkyPortal/QueryDistributed.aspx
 /sqlbuilder sqlbuilder 003_eduzennelor/src
 /skyserver - stubs/SkyServer
 "
