@@ -39,7 +39,7 @@ APPS="
 /qbuilder qbuilder src/net/taltaza/QBuilder SkyPortal=src/net/taltaza/SkyPortal/QueryDistributed.aspx
 /qbuilder-sql qbuilder-sql src/net/taltaza/QBuilder SkyPortal=src/net/taltaza/SkyPortal/QueryDistributed.aspx
 /qbuilder-sdss qbuilder-sdss src/net/taltaza/QBuilder SkyPortal=src/net/taltaza/SkyPortal/QueryDistributed.aspx
-/sqlbuilder sqlbuilder 003_eduzennelor/src
+/sqlbuilder sqlbuilder src/edu/zennelor
 /skyserver - stubs/SkyServer
 "
 rm -rf "$RUN/www"
