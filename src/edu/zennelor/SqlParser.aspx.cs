@@ -128,18 +128,18 @@ namespace edu.zennelor
     
    protected double hms2deg(string s, char c)
    {
-     string[] first = s.Split(c);
-     return 15.0 * Convert.ToDouble(first[0]) + Convert.ToDouble(first[1])/4.0 + Convert.ToDouble(first[2])/240.0;
+     string[] parts = s.Split(c);
+     return 15.0 * Convert.ToDouble(parts[0]) + Convert.ToDouble(parts[1])/4.0 + Convert.ToDouble(parts[2])/240.0;
    }
    protected double dms2deg(string s, char c)
    {
-     string[] first = s.Split(c);
+     string[] parts = s.Split(c);
      // take care of a negative dec --when sexidecimal doesn't show sign.
      // must use degree of precision to get this right.
      if ( s.IndexOf("-") == 0 )
-       return -(-1.0 * Convert.ToDouble(first[0]) + Convert.ToDouble(first[1])/60.0 + Convert.ToDouble(first[2])/3600.0);
+       return -(-1.0 * Convert.ToDouble(parts[0]) + Convert.ToDouble(parts[1])/60.0 + Convert.ToDouble(parts[2])/3600.0);
      else
-       return   1.0 * Convert.ToDouble(first[0]) + Convert.ToDouble(first[1])/60.0 + Convert.ToDouble(first[2])/3600.0;
+       return   1.0 * Convert.ToDouble(parts[0]) + Convert.ToDouble(parts[1])/60.0 + Convert.ToDouble(parts[2])/3600.0;
    }
    protected string parseRA(string sRA)
    {
