@@ -207,11 +207,11 @@ namespace edu.zennelor
 
    private string buildFrom()
    {
-     string radius1;
-     if (radius.Text == "") radius1="20"; else radius1 = radius.Text;
-     double radius2;
-     if (Double.TryParse(radius1, out radius2)) {
-       double arcminPerPixelMag = 0.234375*radius2;
+     string radiusText;
+     if (radius.Text == "") radiusText="20"; else radiusText = radius.Text;
+     double radiusArcmin;
+     if (Double.TryParse(radiusText, out radiusArcmin)) {
+       double arcminPerPixelMag = 0.234375*radiusArcmin;
        scale.Text=arcminPerPixelMag.ToString();
      }
      // a position typed as h:m:s / d:m:s (or with blanks) goes into the query in degrees, a malformed one as typed
@@ -220,7 +220,7 @@ namespace edu.zennelor
 
      ArrayList l = new ArrayList();
      l.Add("star s");
-     l.Add("dbo.fgetNearByObjEq("+ra+","+dec+","+radius1+") n");
+     l.Add("dbo.fgetNearByObjEq("+ra+","+dec+","+radiusText+") n");
      string ret = "from ";
      for(int i = 0 ; i < l.Count; i++) {
        if (i!=0 && i < l.Count) ret += ", ";
