@@ -22,22 +22,22 @@ namespace net.taltaza.SkyPortal
     
     protected void Page_Load(object sender, System.EventArgs e)
 		{
-      string myplan=(string)Session["QRY"];
-      string myoutput="VOTABLE";
+      string qry=(string)Session["QRY"];
+      string outputType="VOTABLE";
 
       net.taltaza.PProx prox=new net.taltaza.PProx("http://localhost:10098/spservices/plan");
 
-      RunIDHeader dt=new RunIDHeader();
-      dt.ID=Session.SessionID;
-      prox.RunIDHeaderValue=dt;
+      RunIDHeader header=new RunIDHeader();
+      header.ID=Session.SessionID;
+      prox.RunIDHeaderValue=header;
 
-      ExecPlan ep=prox.MakePlan(myplan,DateTime.Now.Ticks,myoutput);
+      ExecPlan ep=prox.MakePlan(qry,DateTime.Now.Ticks,outputType);
 
-      VOData vo1=prox.SubmitPlan(ep);
+      VOData data=prox.SubmitPlan(ep);
 
       Response.ContentType="text/xml";
 
-      Response.Write(BuilderADQLTools.Object2XmlString(vo1));
+      Response.Write(BuilderADQLTools.Object2XmlString(data));
     }
 
 		#region Web Form Designer generated code
