@@ -48,13 +48,13 @@ namespace net.taltaza.QBuilder
         public string LastQry() { return BuilderADQLTools.Xml2ADQL(doc).ToString(); }
         public void AddConditionColConst(string alias_col_op_const) 
         {
-            String[] biu = alias_col_op_const.Split(',');
+            String[] parts = alias_col_op_const.Split(',');
             string newqry = BuilderADQLTools.Xml2ADQL(doc).ToString();
             newqry = BuilderADQLTools.AddStringCondition(newqry, 
-				biu[0] + "." 
-				+ biu[1] + " " 
-				+ biu[2] + " " 
-				+ biu[3]);
+				parts[0] + "." 
+				+ parts[1] + " " 
+				+ parts[2] + " " 
+				+ parts[3]);
             sql2doc(newqry);
         }
 
@@ -128,17 +128,17 @@ namespace net.taltaza.QBuilder
         public void AddArchiveTables(string nodetable)
         {
             String[] ns = nodetable.Split(',');
-            foreach (String foonode in ns)
+            foreach (String nodeAndTable in ns)
             {
                 XmlNodeList fromTable = BuilderADQLTools.GetFromTables(doc);
-                String[] two = foonode.Split(':');
+                String[] parts = nodeAndTable.Split(':');
                 bool exists = false;
                 foreach (XmlNode node in fromTable)
                 {
                     try
                     {
-                        if (BuilderADQLTools.GetNode(node).ToUpper().CompareTo(two[0].ToUpper()) == 0 &&
-                            BuilderADQLTools.GetTable(node).ToUpper().CompareTo(two[1].ToUpper()) == 0)// Do not add if table already in qry
+                        if (BuilderADQLTools.GetNode(node).ToUpper().CompareTo(parts[0].ToUpper()) == 0 &&
+                            BuilderADQLTools.GetTable(node).ToUpper().CompareTo(parts[1].ToUpper()) == 0)// Do not add if table already in qry
                         {
                             exists = true;
                             break;
@@ -146,7 +146,7 @@ namespace net.taltaza.QBuilder
                     }
                     catch { }
                 }
-                if(!exists) lstAlias = BuilderADQLTools.AddArchiveTable(doc, two[0], two[1]);
+                if(!exists) lstAlias = BuilderADQLTools.AddArchiveTable(doc, parts[0], parts[1]);
             }
             tagTables(doc);
         }
@@ -180,18 +180,18 @@ namespace net.taltaza.QBuilder
 
         public void AddWhereBetween(string a1_c1_low_high)
         {
-            String[] biuc = a1_c1_low_high.Split(',');
+            String[] parts = a1_c1_low_high.Split(',');
             qry = BuilderADQLTools.AddStringCondition(BuilderADQLTools.Xml2ADQL(doc).ToString(),
-                biuc[0] + "." + biuc[1] + " between " + biuc[2] + " and " + biuc[3]);
+                parts[0] + "." + parts[1] + " between " + parts[2] + " and " + parts[3]);
             sql2doc(qry);
         }
 
 
         public void AddWhereCol(string a1_c1_op_a2_c2)
         {
-            String[] biuc = a1_c1_op_a2_c2.Split(',');
+            String[] parts = a1_c1_op_a2_c2.Split(',');
             qry = BuilderADQLTools.AddStringCondition(BuilderADQLTools.Xml2ADQL(doc).ToString(),
-                biuc[0] + "." + biuc[1] + " " + biuc[2] + " " + biuc[3] + "." + biuc[4]);
+                parts[0] + "." + parts[1] + " " + parts[2] + " " + parts[3] + "." + parts[4]);
             sql2doc(qry);
         }
 
@@ -299,11 +299,11 @@ namespace net.taltaza.QBuilder
         public void RemoveAliasConditions(string alias)
         {
             XmlNode xmatch = BuilderADQLTools.GetXMatchClause(doc);
-            foreach (XmlNode niu in BuilderADQLTools.GetWhereConditions(doc))
+            foreach (XmlNode condition in BuilderADQLTools.GetWhereConditions(doc))
             {
-                foreach (XmlNode maxi in niu.SelectNodes(".//*[@*=\"columnReferenceType\"]"))
-                    if (BuilderADQLTools.GetAlias(maxi).CompareTo(alias) == 0)
-                        BuilderADQLTools.NullNode(doc, niu);
+                foreach (XmlNode colRef in condition.SelectNodes(".//*[@*=\"columnReferenceType\"]"))
+                    if (BuilderADQLTools.GetAlias(colRef).CompareTo(alias) == 0)
+                        BuilderADQLTools.NullNode(doc, condition);
             }
             if (xmatch != null)
             {
@@ -392,9 +392,9 @@ namespace net.taltaza.QBuilder
                                     else
                                     {
                                         XmlNode clausenode = node.ParentNode.ParentNode;
-                                        XmlNode foundondisant = node.NextSibling != null ? node.NextSibling : node.PreviousSibling;
+                                        XmlNode otherintersector = node.NextSibling != null ? node.NextSibling : node.PreviousSibling;
                                         clausenode.RemoveAll();
-                                        clausenode.AppendChild(foundondisant);
+                                        clausenode.AppendChild(otherintersector);
                                     }
                                 }
                                 else
