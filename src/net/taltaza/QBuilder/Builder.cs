@@ -430,7 +430,7 @@ namespace net.taltaza.QBuilder
             foreach(XmlNode n in columnReferences)
             {
                         n.Attributes.Append(doc.CreateAttribute("ID"));
-                        String id = ((Object)n.ParentNode).GetHashCode() + "";
+                        String id = n.ParentNode.GetHashCode() + "";
                         n.Attributes["ID"].Value = id;
             }
         }
