@@ -81,7 +81,7 @@ namespace net.taltaza.QBuilder
 			XmlNodeList nl = BuilderADQLTools.GetFromTables(doc);
 
 			// Make sure that we have some tables...
-			XmlNode xn = doc.SelectSingleNode("//*[@*=\"FROM_to_add_tables\"]");
+			XmlNode xn = doc.SelectSingleNode("//*[@*=\"" + Builder.DUMMY_TABLEA + "\"]");
 			// The "FROM_to_add_tables" placeholder being the only FROM entry means no real table
 			// has been added yet.
 			if (xn != null && nl.Count == 1)
