@@ -69,7 +69,7 @@ namespace net.taltaza.QBuilder
 
 			// The region is loaded only for a region search element, and the cast requires it to
 			// be a circle.
-			if(n!= null && ((XmlNode)(n.Attributes[0])).Value.CompareTo("regionSearchType")==0)
+			if(n!= null && n.Attributes[0].Value.CompareTo("regionSearchType")==0)
 				cr = (CircleRegion)BuilderADQLTools.GetRegionObj((string) Session["QRY"]);
 		}
 
