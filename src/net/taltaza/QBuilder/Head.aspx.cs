@@ -134,8 +134,7 @@ namespace net.taltaza.QBuilder
 
             foreach (String akey in nvc.AllKeys)
             {
-                string key = akey;
-                switch (key)
+                switch (akey)
                 {
                     case "acconst":
                         res.Add(akey, new process(b.AddConditionColConst));
