@@ -181,14 +181,14 @@ namespace net.taltaza.QBuilder {
                     if (all.Count > 10)
                     {//This is probably fastest....
                         tmp = dbi.GetMetaColumns(node, table);
-                        StringCollection allCSV = new StringCollection();
+                        StringCollection tableCols = new StringCollection();
                         foreach (MetaColumn m in tmp)
                         {
                             name = m.Name.ToLower();
-                            allCSV.Add(name);
+                            tableCols.Add(name);
                         }
                         foreach (string n2 in all)
-                            if (!allCSV.Contains(n2))
+                            if (!tableCols.Contains(n2))
                                 tmpcoll.Add(n2);
                     }//this is probably closer for a short list.
                     else foreach (string n2 in all)
