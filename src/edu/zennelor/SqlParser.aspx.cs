@@ -406,30 +406,30 @@ namespace edu.zennelor
    protected void runSql(Object sender, EventArgs e)
    {
     prevText = SqlBox.Text;
-    string format;
-    format = SkyServer + "?format=";
-    format += RadioButtonList1.SelectedItem.Value;
-    format += "&cmd=";
+    string url;
+    url = SkyServer + "?format=";
+    url += RadioButtonList1.SelectedItem.Value;
+    url += "&cmd=";
     string r = Server.UrlEncode(SqlBox.Text);
     r = r.Replace('\r',' ');
-    format += r;
-    Response.Redirect(format);
+    url += r;
+    Response.Redirect(url);
    }
 
    protected void runSqlSyntaxCheck(Object sender, EventArgs e)
    {
     prevText = SqlBox.Text;
 
-    string format;
-    format = SkyServer + "?syntax=Syntax&format=";
+    string url;
+    url = SkyServer + "?syntax=Syntax&format=";
     Response.Write("<h1><font color='white'>"+Server.HtmlEncode(RadioButtonList1.SelectedItem.Value)+"</font></h1>");
-    format += RadioButtonList1.SelectedItem.Value;
-    format += "&cmd=";
+    url += RadioButtonList1.SelectedItem.Value;
+    url += "&cmd=";
 
     string r = Server.UrlEncode(SqlBox.Text);
-    format += r;
+    url += r;
     
-    Response.Redirect(format);
+    Response.Redirect(url);
    }
 
 
