@@ -103,7 +103,7 @@ namespace net.taltaza.SkyNode
 				}
 			}
 					
-			if (judge.IsXMatch && judge.XMatchType == 1){
+			if (judge.IsXMatch && judge.XMatchType == JudgeOfQueries.X_DROP){
 				queries.Add(GetXMatchDropQuery(ADQLTools.Xml2ADQL(rootQryDoc).ToString()));
 				return queries;
 			}
