@@ -64,7 +64,7 @@ namespace net.taltaza.adql {
 		public selectType GetSelectType() { return select; }
 	}
 
-	/// <summary>A hand-written recursive descent parser of the SQL grammar in the design notes; throws on a syntax error naming the token.</summary>
+	/// <summary>A hand-written recursive descent parser of the query SQL (Region and XMATCH included); throws on a syntax error naming the token.</summary>
 	public class SqlParser {
 		public ADQLBuilder adqlb = new ADQLBuilder();
 		ArrayList t;
