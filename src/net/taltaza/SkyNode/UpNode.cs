@@ -58,7 +58,7 @@ namespace net.taltaza.SkyNode
                 // The name is built from that number, for example TMP_42.
                 importTable = "TMP_" + obj.ToString();
 
-                DataWrapper w = WrapperFactory.GetDataWrapper((Object)data);
+                DataWrapper w = WrapperFactory.GetDataWrapper(data);
                 // Codes -1, 0 and 1, and any code not listed, leave the coordinates unchanged. Code 3
                 // converts hms held across several columns and code 2 converts hms held in one column.
                 switch (format)
@@ -146,7 +146,7 @@ namespace net.taltaza.SkyNode
         private DataSet RunSql(string sql)
         {
             // This is logged under plan id 0, which is not tied to any plan.
-            if (DO_LOG) Log(0L, "EXECUTING", "Run:\n" + sql.ToString());
+            if (DO_LOG) Log(0L, "EXECUTING", "Run:\n" + sql);
             SqlCommand cmd = new SqlCommand();
             cmd.Connection = new SqlConnection(CSTRING);
             cmd.Connection.Open();
