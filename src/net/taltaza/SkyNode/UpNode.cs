@@ -118,18 +118,18 @@ namespace net.taltaza.SkyNode
             return true;
         }
 
-        private String GetQryFromXYZ(string qry, string tab, string a)
+        private String GetQryFromXYZ(string qry, string tab, string alias)
         {
-            String s1 = "\r\n\t\t\t\t\t\t,cast(0 as int) as pk,cast(0 as int) as id,\r\n" +
+            String insertPart = "\r\n\t\t\t\t\t\t,cast(0 as int) as pk,cast(0 as int) as id,\r\n" +
                             "\t\t\t\t\t\t\t@w as xmatch_a,\r\n" +
-                            "\t\t\t\t\t\t\t@w*" + a + ".x as xmatch_ax,\r\n" +
-                            "\t\t\t\t\t\t\t@w*" + a + ".y as xmatch_ay,\r\n" +
-                            "\t\t\t\t\t\t\t@w*" + a + ".z as xmatch_az\r\n" +
+                            "\t\t\t\t\t\t\t@w*" + alias + ".x as xmatch_ax,\r\n" +
+                            "\t\t\t\t\t\t\t@w*" + alias + ".y as xmatch_ay,\r\n" +
+                            "\t\t\t\t\t\t\t@w*" + alias + ".z as xmatch_az\r\n" +
                             "\t\t\t\t\t\t\tinto #tmp from ";
-            String s2 = "\r\n\t\t\t\t\t\t\tdeclare @w float;\r\n" +
+            String declareW = "\r\n\t\t\t\t\t\t\tdeclare @w float;\r\n" +
                                 "\t\t\t\t\t\t\tset @w= 1/(" + SIGMA + "*" + SIGMA + ");";
             // The update assigns @id and pk in one pass, which numbers the rows 1, 2, 3 and so on.
-            String s3 = "\r\n\t\t\t\t\t\t\tdeclare @id int;\r\n" +
+            String numberRows = "\r\n\t\t\t\t\t\t\tdeclare @id int;\r\n" +
                                 "\t\t\t\t\t\t\tset @id=0\r\n" +
                                 "\t\t\t\t\t\t\tupdate #tmp\r\n" +
                                 "\t\t\t\t\t\t\t\tset @id=@id+1,\r\n\t\t\t\t\t\t\t\tpk = @id\r\n" +
@@ -137,8 +137,8 @@ namespace net.taltaza.SkyNode
             // Lowercasing touches the whole query, including string literals. Replace then hits
             // every "from", including ones inside other words or subqueries, not only the first.
             qry = qry.ToLower();
-            qry = qry.Replace("from", s1);
-            qry = s2 + " " + qry + " " + s3;
+            qry = qry.Replace("from", insertPart);
+            qry = declareW + " " + qry + " " + numberRows;
             
             return qry;
         }
