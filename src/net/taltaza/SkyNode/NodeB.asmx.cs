@@ -22,7 +22,7 @@ namespace net.taltaza.SkyNode {
 		
 		protected string CSTRING;
 		protected string REGION_TABLE = "#rup";
-		protected int TIMEOUT_IN_MINUTES = 3600000;
+		protected int COMMAND_TIMEOUT = 3600000;
 		protected bool DO_LOG;
 		
 		protected static bool TEST_MODE = false;
@@ -180,7 +180,7 @@ namespace net.taltaza.SkyNode {
 				SetStatus(plan.PlanId,"RECEIVED",0);
 				
 				SqlCommand com = new System.Data.SqlClient.SqlCommand();
-				com.CommandTimeout = TIMEOUT_IN_MINUTES;
+				com.CommandTimeout = COMMAND_TIMEOUT;
 				com.Connection = new System.Data.SqlClient.SqlConnection(CSTRING);
 				com.Connection.Open();
 				com.Transaction = com.Connection.BeginTransaction();
