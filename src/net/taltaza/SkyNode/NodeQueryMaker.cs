@@ -26,7 +26,7 @@ namespace net.taltaza.SkyNode
 		string DECLARE_W;
 		string DECLARE_EPS;
 		string SIGMA_ARC;
-		string T;
+		string XMATCH_THRESHOLD;
 		string DECLARE_R;
 		XmlDocument rootDoc;
 		public JudgeOfQueries judge;
@@ -46,7 +46,7 @@ namespace net.taltaza.SkyNode
 			if (judge.IsXMatch){
  				XmlNodeList matches = rootDoc.SelectNodes("//*[@*=\"xMatchType\"]/Sigma");
 				if (matches.Count > 1) throw new Exception("one xmatch per query pls");
-				T =  SqlNumber(matches[0].Attributes["Value"].Value);
+				XMATCH_THRESHOLD =  SqlNumber(matches[0].Attributes["Value"].Value);
 			}
 			PRIMARY_TABLE =  judge.IsMyData ? ADQLTools.GetTable(ADQLTools.GetFromClause(rootDoc).ChildNodes[0]) : primaryTable;
 			PRIMARY_KEY = primaryTableKey;
@@ -64,7 +64,7 @@ namespace net.taltaza.SkyNode
 				set @r = 10 * "+ SIGMA_ARC +";";
 			DECLARE_EPS = @"
 				declare @eps float									
-				set @eps = " + T + " * " + judge.N + ";";
+				set @eps = " + XMATCH_THRESHOLD + " * " + judge.N + ";";
 			if ((judge.IsXMatch || judge.IsRegion) && PRIMARY_ALIAS == null) throw new Exception("Region or XMatch queries must reference the nodes primary table");
 				
 
