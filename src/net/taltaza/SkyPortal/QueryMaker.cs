@@ -50,14 +50,14 @@ namespace net.taltaza.SkyPortal
 				this.isTopNode = (i == 0);
 
 				PlanElement pe = plan.PlanElements[i];
-				plan.PlanElements[i].Statement = this.ExtractQuery((selectType)pe.Statement,pe.Target);
+				plan.PlanElements[i].Statement = this.ExtractQuery(pe.Statement,pe.Target);
 				visitedTargets.Add(pe.Target);
 				visitedAliases.AddRange(this.targets[pe.Target] as ArrayList);
 			}
 
 			
 			if (plan.PlanElements.Length > 1)
-				plan.PlanElements[0].Statement=ConflictManager.CleanLastNodeQuery((selectType)plan.PlanElements[0].Statement, qry);
+				plan.PlanElements[0].Statement=ConflictManager.CleanLastNodeQuery(plan.PlanElements[0].Statement, qry);
 
 			return plan;
 		}
