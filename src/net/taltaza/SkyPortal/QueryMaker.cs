@@ -194,13 +194,13 @@ namespace net.taltaza.SkyPortal
 			
 			XmlNodeList columnRefs = ADQLTools.GetColumnReferences(".//", node);
 			
-			bool noneAreInAlias = false;
+			bool anyAreInAliases = false;
 			foreach(XmlNode colRefNode in columnRefs)
 			{
 				string al = ADQLTools.GetAlias(colRefNode);
 				if (visitedAliases.Contains(al)
 					|| aliases.Contains(al))
-					noneAreInAlias = true;
+					anyAreInAliases = true;
 
 				ProcessSelectColumnNode(doc, colRefNode, aliases);
 			}
@@ -209,7 +209,7 @@ namespace net.taltaza.SkyPortal
 				return;
 			
 			//only convert nodes that have no visited aliases in InitialRef
-			if(!noneAreInAlias)
+			if(!anyAreInAliases)
 			{
 				string asAlias = node.Attributes["As"].Value;
 				if(asAlias.CompareTo("no_column_specified") == 0)
