@@ -176,7 +176,6 @@ namespace net.taltaza.SkyPortal
 				{
 					//need to replace everything in the selectList with a spacer - this column refers to a different table
 					XmlNode spacerNode = doc.ImportNode(ADQLTools.GetSpacerSelectNode(), true);
-					XmlNode parentNode = node.ParentNode;
 					
 					//Remove all children
 					foreach (XmlNode selItem in selectListNode.ChildNodes)
@@ -426,8 +425,7 @@ namespace net.taltaza.SkyPortal
 			{
 				if(!validTargetAliases.Contains(ADQLTools.GetAlias(ln)))
 				{
-					XmlNode topLevelCondNode = ln;
-					ADQLTools.NullNode(doc, topLevelCondNode);
+					ADQLTools.NullNode(doc, ln);
 				}
 			}
 
