@@ -378,7 +378,7 @@ namespace net.taltaza.SkyPortal
 					
 					//if we included this "implied dependency" column in the select, update the column name reference accordingly
 					if (modifiedAliases.ContainsKey(key))
-						ADQLTools.SetColumn(col, modifiedAliases[key].ToString());
+						ADQLTools.SetColumn(col, modifiedAliases[key]);
 					
 					ADQLTools.SetAlias(col, this.upzAlias);
 					
