@@ -450,9 +450,8 @@ namespace net.taltaza.SkyPortal
 					
 					ADQLTools.NullNode(doc, n);
 				}
-				catch(Exception e)
+				catch
 				{
-					e = e;
 				}
 			}
 			else
