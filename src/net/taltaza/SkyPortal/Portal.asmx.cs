@@ -19,7 +19,7 @@ namespace net.taltaza.SkyPortal
         public static string PortalJobsURL = System.Configuration.ConfigurationSettings.AppSettings["PortalJobsURL"] != null 
             ? System.Configuration.ConfigurationSettings.AppSettings["PortalJobsURL"] : @"http://vo-portal.example/sky/skyportal/PortalJobs.asmx";
 
-        private bool test = System.Configuration.ConfigurationSettings.AppSettings["test"] == null || System.Configuration.ConfigurationSettings.AppSettings["test"].CompareTo("true") == 0 ? true : false;
+        private bool test = System.Configuration.ConfigurationSettings.AppSettings["test"] == null || System.Configuration.ConfigurationSettings.AppSettings["test"].CompareTo("true") == 0;
         private string urlFind = System.Configuration.ConfigurationSettings.AppSettings["testURLFind"] != null ? System.Configuration.ConfigurationSettings.AppSettings["testURLFind"] : "vo-portal.example";
         private string urlReplace = System.Configuration.ConfigurationSettings.AppSettings["testURLReplace"] != null ? System.Configuration.ConfigurationSettings.AppSettings["testURLReplace"] : "dev.vo-portal.example";
 		
@@ -213,7 +213,7 @@ namespace net.taltaza.SkyPortal
             try
             {
                 MetaColumn mc = np.Column(table, column);
-                return mc == null ? false : true;
+                return mc != null;
             }
             catch {}
 
