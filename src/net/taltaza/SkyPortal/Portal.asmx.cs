@@ -80,7 +80,6 @@ namespace net.taltaza.SkyPortal
 
             RunID rid = new RunID(null, planid.ToString());
             PlanMaker maker = new PlanMaker(select, outputType, this.URL(PortalJobsURL), true, "#upload", test, sigmas, rid.RID);
-            PortalJobs jobs = new PortalJobs();
             ExecPlan ep = maker.CreatePlan (planid);
 
             foreach (PlanElement ple in ep.PlanElements)
