@@ -19,8 +19,8 @@ namespace net.taltaza.SkyPortal
 		private ArrayList visitedTargets;
 		private ArrayList visitedAliases;
 		private ArrayList requiredColumns; //list of column nodes (to be added to subselects)
-		private string upz; //the table name used for the uploaded table
-		private string upzAlias; //the alias used for the uploaded table
+		private string uploadTable; //the table name used for the uploaded table
+		private string uploadAlias; //the alias used for the uploaded table
 		
 
 		private bool isBottomNode;
@@ -37,8 +37,8 @@ namespace net.taltaza.SkyPortal
 			this.plan = plan_;
 			this.targets = targetsAndAliases;
 			this.qry = origQuery;
-			this.upz = upName;
-			this.upzAlias = upAlias;
+			this.uploadTable = upName;
+			this.uploadAlias = upAlias;
 			this.InitVars();
 		}
 
@@ -117,8 +117,8 @@ namespace net.taltaza.SkyPortal
                     requiredColumns.Add(ADQLTools.GetSelectColumnNode("xup", "xmatch_ax"));
                     requiredColumns.Add(ADQLTools.GetSelectColumnNode("xup", "xmatch_ay"));
                     requiredColumns.Add(ADQLTools.GetSelectColumnNode("xup", "xmatch_az"));
-                    requiredColumns.Add(ADQLTools.GetSelectColumnNode(upzAlias, "pk"));
-                    requiredColumns.Add(ADQLTools.GetSelectColumnNode(upzAlias, "id"));
+                    requiredColumns.Add(ADQLTools.GetSelectColumnNode(uploadAlias, "pk"));
+                    requiredColumns.Add(ADQLTools.GetSelectColumnNode(uploadAlias, "id"));
 				}
 			}
 
@@ -145,7 +145,7 @@ namespace net.taltaza.SkyPortal
 			
 			//dont delete the upload alias, or anything in the given aliases
 			if(alias.CompareTo("no_column_specified") != 0
-				&& alias.CompareTo(this.upzAlias) != 0
+				&& alias.CompareTo(this.uploadAlias) != 0
 				&& !aliases.Contains(alias))
 			{
 				if(selectListNode.ChildNodes.Count > 1)
@@ -214,7 +214,7 @@ namespace net.taltaza.SkyPortal
 				if(asAlias.CompareTo("no_column_specified") == 0)
 					return;
 				
-				ADQLTools.ConvertSelectAliasToColumn(doc, node, this.upzAlias, asAlias);
+				ADQLTools.ConvertSelectAliasToColumn(doc, node, this.uploadAlias, asAlias);
 			}
 			
 		}
@@ -331,8 +331,8 @@ namespace net.taltaza.SkyPortal
 					fromlist[i].Attributes["xsi:type"].Value = "tableType";
 					if ((visitedAliases.Contains(alias)) && !hasMyData)
 					{
-						ADQLTools.SetTable(fromlist[i], this.upz);
-						fromlist[i].Attributes["Alias"].Value = this.upzAlias;
+						ADQLTools.SetTable(fromlist[i], this.uploadTable);
+						fromlist[i].Attributes["Alias"].Value = this.uploadAlias;
 						hasMyData=true;
 					}
 					else if ((visitedAliases.Contains(alias)))
@@ -371,7 +371,7 @@ namespace net.taltaza.SkyPortal
 				string alias = ADQLTools.GetAlias(col);
 				//if the column is being used as a join dependency, or it belongs to the uploaded table
 				if (this.visitedAliases.Contains (alias)
-					|| (alias.CompareTo(this.upzAlias) == 0))
+					|| (alias.CompareTo(this.uploadAlias) == 0))
 				{
 					//alias = columnName
 					string key = (ADQLTools.GetAlias(col)+"."+ADQLTools.GetColumn(col)).ToUpper();
@@ -380,7 +380,7 @@ namespace net.taltaza.SkyPortal
 					if (modifiedAliases.ContainsKey(key))
 						ADQLTools.SetColumn(col, modifiedAliases[key]);
 					
-					ADQLTools.SetAlias(col, this.upzAlias);
+					ADQLTools.SetAlias(col, this.uploadAlias);
 					
 				}
 			}
@@ -399,7 +399,7 @@ namespace net.taltaza.SkyPortal
 			ArrayList validTargetAliases = new ArrayList();
 			validTargetAliases.AddRange(visitedAliases);
 			validTargetAliases.AddRange(targets[target] as ArrayList);
-			validTargetAliases.Add(this.upzAlias);
+			validTargetAliases.Add(this.uploadAlias);
 
 			for (int i = 0; i < cndCols.Count; i++)
 			{
@@ -464,7 +464,7 @@ namespace net.taltaza.SkyPortal
 					if(!targAliases.Contains(ADQLTools.GetAlias(ln)))
 						if(!fndVisited)
 						{
-							ln.Attributes["Name"].Value = this.upzAlias;
+							ln.Attributes["Name"].Value = this.uploadAlias;
 							fndVisited = true;
 						}
 						else
