@@ -406,7 +406,7 @@ namespace net.taltaza.SkyPortal
 				XmlNode node = cndCols[i];
 				if(!validTargetAliases.Contains(ADQLTools.GetAlias(node)))
 				{
-					//c is the most left node of a segment we can remove
+					//topLevelCondNode is the most left node of a segment we can remove
 					XmlNode topLevelCondNode = node;
 					while(topLevelCondNode.Name.CompareTo("Condition")!=0)
 						topLevelCondNode = topLevelCondNode.ParentNode;
