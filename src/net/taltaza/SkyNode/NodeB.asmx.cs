@@ -100,8 +100,8 @@ namespace net.taltaza.SkyNode {
 				try {
 					dtd.Description = ds.Tables[0].Rows[i]["description"].ToString();
 					dtd.UCD = ds.Tables[0].Rows[i]["ucd"].ToString();
-				} catch(Exception e) {
-					e=e; //do nothing
+				} catch {
+					//do nothing
 				}
 				mc[i] = dtd;
 			}
@@ -152,8 +152,8 @@ namespace net.taltaza.SkyNode {
 				try {
 					dtd.Description = ds.Tables[0].Rows[i]["description"].ToString();
 					dtd.UCD = ds.Tables[0].Rows[i]["ucd"].ToString();
-				} catch(Exception e) {
-					e=e; //do nothing
+				} catch {
+					//do nothing
 				}
 				mc[i] = dtd;
 			}
