@@ -170,7 +170,7 @@ namespace net.taltaza {
 			return doc.SelectSingleNode( @"Select/SelectionList/Item" );
 		}
 		public static string GetValue(XmlNode n) {
-			return ((XmlAttribute)n.ChildNodes[0].Attributes["Value"]).Value;	
+			return n.ChildNodes[0].Attributes["Value"].Value;	
 		}		
 		public static XmlNode GetRegionClause(XmlDocument doc) {	
 			return doc.SelectSingleNode("Select/Where//Condition[@*=\"regionSearchType\"]");
@@ -232,34 +232,34 @@ namespace net.taltaza {
 			writer.WriteLine("<=================================================>");			
 		}
 		public static string GetAlias(XmlNode n) {
-			switch (((XmlAttribute)n.Attributes["xsi:type"]).Value) {
+			switch (n.Attributes["xsi:type"].Value) {
 				case "tableType" :
 				case "archiveTableType" :
-					return ((XmlAttribute)n.Attributes["Alias"]).Value;
+					return n.Attributes["Alias"].Value;
 				case "columnReferenceType" :					
-					return ((XmlAttribute)n.Attributes["Table"]).Value;
+					return n.Attributes["Table"].Value;
 				case "aliasSelectionItemType" :
-					return ((XmlAttribute)n.Attributes["As"]).Value;
+					return n.Attributes["As"].Value;
 				case "includeTableType":
 				case "dropTableType" :
-					return ((XmlAttribute)n.Attributes["Name"]).Value;
+					return n.Attributes["Name"].Value;
 				default:
-					throw new Exception("Don't recognize type: " + ((XmlAttribute)n.Attributes["xsi:type"]).Value);
+					throw new Exception("Don't recognize type: " + n.Attributes["xsi:type"].Value);
 			}			
 		}		
 		public static void SetAlias(XmlNode n, string alias) {
-			switch (((XmlAttribute)n.Attributes["xsi:type"]).Value) {
+			switch (n.Attributes["xsi:type"].Value) {
 				case "archiveTableType" :
-					((XmlAttribute)n.Attributes["Alias"]).Value = alias;
+					n.Attributes["Alias"].Value = alias;
 					return;
 				case "columnReferenceType" :					
-					((XmlAttribute)n.Attributes["Table"]).Value = alias;
+					n.Attributes["Table"].Value = alias;
 					return;
 				case "aliasSelectionItemType" :
-					((XmlAttribute)n.Attributes["As"]).Value = alias;
+					n.Attributes["As"].Value = alias;
 					return;
 				default:
-					throw new Exception("Don't recognize type: " + ((XmlAttribute)n.Attributes["xsi:type"]).Value);
+					throw new Exception("Don't recognize type: " + n.Attributes["xsi:type"].Value);
 			}						
 		}
 		public static XmlNodeList GetColumnReferences(string prefix, XmlDocument doc) {
@@ -273,13 +273,13 @@ namespace net.taltaza {
 		}
 		
 		public static string GetColumn(XmlNode n) {			
-			switch (((XmlAttribute)n.Attributes["xsi:type"]).Value) {
+			switch (n.Attributes["xsi:type"].Value) {
 				case "aliasSelectionItemType" :
-					return ((XmlAttribute)n.Attributes["As"]).Value;
+					return n.Attributes["As"].Value;
 				case "columnReferenceType" :					
-					return ((XmlAttribute)n.Attributes["Name"]).Value;
+					return n.Attributes["Name"].Value;
 				default:
-					throw new Exception("Don't recognize type: " + ((XmlAttribute)n.Attributes["xsi:type"]).Value);	
+					throw new Exception("Don't recognize type: " + n.Attributes["xsi:type"].Value);	
 			}
 		}
 		
@@ -291,46 +291,46 @@ namespace net.taltaza {
 		}
 		
 		public static void SetColumn(XmlNode n, string column) {			
-			switch (((XmlAttribute)n.Attributes["xsi:type"]).Value) {
+			switch (n.Attributes["xsi:type"].Value) {
 				case "aliasSelectionItemType" :
-					((XmlAttribute)n.Attributes["As"]).Value = column;
+					n.Attributes["As"].Value = column;
 					break;
 				case "columnReferenceType" :					
-					((XmlAttribute)n.Attributes["Name"]).Value = column;
+					n.Attributes["Name"].Value = column;
 					break;
 				default:
-					throw new Exception("Don't recognize type: " + ((XmlAttribute)n.Attributes["xsi:type"]).Value);	
+					throw new Exception("Don't recognize type: " + n.Attributes["xsi:type"].Value);	
 			}
 		}
 		public static string GetTable(XmlNode n) {			
-			switch (((XmlAttribute)n.Attributes[0]).Value) {
+			switch (n.Attributes[0].Value) {
 				case "archiveTableType" :
 				case "tableType" :				
-					return ((XmlAttribute)n.Attributes["Name"]).Value;				
+					return n.Attributes["Name"].Value;				
 				default:
-					throw new Exception("Don't recognize type: " + ((XmlAttribute)n.Attributes["xsi:type"]).Value);	
+					throw new Exception("Don't recognize type: " + n.Attributes["xsi:type"].Value);	
 			}
 		}
 		public static XmlNode GetTableFromAlias( XmlDocument doc, string alias ) {
 			return doc.SelectSingleNode(@"Select/From/Table[@Alias=""" + alias + @"""]");
 		}
 		public static void SetTable(XmlNode n, string table) {			
-			switch (((XmlAttribute)n.Attributes["xsi:type"]).Value) {
+			switch (n.Attributes["xsi:type"].Value) {
 				case "archiveTableType" :
 				case "tableType" :				
-					((XmlAttribute)n.Attributes["Name"]).Value = table;				
+					n.Attributes["Name"].Value = table;				
 					break;
 				default:
-					throw new Exception("Don't recognize type: " + ((XmlAttribute)n.Attributes["xsi:type"]).Value);	
+					throw new Exception("Don't recognize type: " + n.Attributes["xsi:type"].Value);	
 			}
 		}
 		public static void SetNode(XmlNode n, string node) {			
-			switch (((XmlAttribute)n.Attributes["xsi:type"]).Value) {
+			switch (n.Attributes["xsi:type"].Value) {
 				case "archiveTableType" :
-					((XmlAttribute)n.Attributes["Archive"]).Value = node;				
+					n.Attributes["Archive"].Value = node;				
 					break;
 				default:
-					throw new Exception("Don't recognize type: " + ((XmlAttribute)n.Attributes["xsi:type"]).Value);	
+					throw new Exception("Don't recognize type: " + n.Attributes["xsi:type"].Value);	
 			}
 		}
 		public static string striphtml(string s) {
@@ -357,20 +357,20 @@ namespace net.taltaza {
 		}
 		
 		public static string GetNode(XmlNode n) {
-			switch (((XmlAttribute)n.Attributes["xsi:type"]).Value) {
+			switch (n.Attributes["xsi:type"].Value) {
 				case "archiveTableType" :
-					return ((XmlAttribute)n.Attributes["Archive"]).Value;
+					return n.Attributes["Archive"].Value;
 				case "tableType" :					
 					return null;
 				default:
-					throw new Exception("Don't recognize type: " + ((XmlAttribute)n.Attributes["xsi:type"]).Value);
+					throw new Exception("Don't recognize type: " + n.Attributes["xsi:type"].Value);
 				}						
 		}
 		public static bool IsColumnRef(XmlNode n) {
-			return ((XmlAttribute)n.Attributes["xsi:type"]).Value.CompareTo("columnReferenceType") == 0;
+			return n.Attributes["xsi:type"].Value.CompareTo("columnReferenceType") == 0;
 		}
 		public static bool IsAliasRef(XmlNode n) {
-			return ((XmlAttribute)n.Attributes["xsi:type"]).Value.CompareTo("aliasSelectionItemType") == 0;
+			return n.Attributes["xsi:type"].Value.CompareTo("aliasSelectionItemType") == 0;
 		}
 		public static void QuickTableDump(VOData data) {
 			QuickTableDump(data, Console.Out);

@@ -79,7 +79,7 @@ namespace net.taltaza.QBuilder
 			string ret = "";
 			// The first attribute of the condition node names its predicate type. Only comparison
 			// and between predicates are handled; any other type throws.
-			switch(((XmlNode)node.Attributes[0]).Value)
+			switch(node.Attributes[0].Value)
 			{
 				case "comparisonPredType":
 					XmlNode arg0 = node.ChildNodes[0];
@@ -87,7 +87,7 @@ namespace net.taltaza.QBuilder
 
 					ret += BuilderADQLTools.GetAlias(arg0)+".";
 					ret += BuilderADQLTools.GetColumn(arg0)+" ";
-					ret += ((XmlNode)node.Attributes["Comparison"]).Value+" ";
+					ret += node.Attributes["Comparison"].Value+" ";
 					// The right-hand side may be a column or a constant. If reading it as a column
 					// fails, it is read as a value instead. For example, this gives "t.mag > 20".
 					try
@@ -106,11 +106,11 @@ namespace net.taltaza.QBuilder
 					ret += BuilderADQLTools.GetColumn(arg)+" BETWEEN ";
 					// Child 0 is the column. Children 1 and 2 each wrap a constant whose Value
 					// attribute gives a bound, so the result reads like "t.mag BETWEEN 10 AND 20".
-					ret += ((XmlNode)node.ChildNodes[1].ChildNodes[0].Attributes["Value"]).Value+" AND ";
-					ret += ((XmlNode)node.ChildNodes[2].ChildNodes[0].Attributes["Value"]).Value;
+					ret += node.ChildNodes[1].ChildNodes[0].Attributes["Value"].Value+" AND ";
+					ret += node.ChildNodes[2].ChildNodes[0].Attributes["Value"].Value;
 					break;
 				default:
-					throw new Exception("Unknown condition type: "+((XmlNode)node.Attributes[0]).Value);
+					throw new Exception("Unknown condition type: "+node.Attributes[0].Value);
 			}
 			KeyWord = ret;
 			Type = "Condition";
